@@ -1,0 +1,91 @@
+using System;
+using System.Collections;
+
+namespace DorveZa
+{
+	/// <summary>
+	/// FileList の概要の説明です。
+	/// </summary>
+	public class FileListXXX
+	{
+		ArrayList al = new ArrayList();
+		private string[] files;
+		public string[] titles;
+		public string[] titlesWithFile;
+
+		public FileListXXX()
+		{
+		}
+
+		private void SortAndCreateList()
+		{
+			al.Sort();
+			files = new string[al.Count];
+			titles = new string[al.Count];
+			titlesWithFile = new string[al.Count];
+
+			Console.WriteLine("================");
+			int i = 0;
+			foreach(string file in al)
+			{
+				string[] t = file.Split(',');
+				files[i] = t[1];
+				titles[i] = t[0];
+				string path = System.IO.Path.GetDirectoryName(files[i]);
+				path = path.Substring(2);
+				titlesWithFile[i] = titles[i] + "(" + path + ")";
+				Console.WriteLine("fo={0} fl={1}", files[i], titles[i]);
+				i++;
+			}
+		}
+
+		private void Search(string baseDir, string folderSearchPattern, string fileSearchPattern)
+		{
+			al = new ArrayList();
+            
+			foreach (string fo in System.IO.Directory.GetDirectories(baseDir, folderSearchPattern)) 
+			{
+				foreach (string fi in System.IO.Directory.GetFiles(fo, fileSearchPattern))
+				{
+					Console.WriteLine("fo={0} fl={1}", fo, fi);
+					AlbumConf ac = AlbumConf.ReadXml(fi);
+					string tf = ac.title + "," + fi;
+					al.Add(tf);
+				}
+			}
+		}
+
+		public void SearchAlbum()
+		{
+			Search(".", "ALBUM*", "*.xml");
+			SortAndCreateList();
+		}
+
+		public void Update(string xmlFile, string title)
+		{
+			AlbumConf ac = new AlbumConf();
+			ac.title = title;
+			AlbumConf.WriteXml(xmlFile, ac);
+
+			string tf = title + "," + xmlFile;
+			foreach(string file in al)
+			{
+				if (file.EndsWith(xmlFile))
+				{
+					al.Remove(file);
+					break;
+				}
+			}
+			al.Add(tf);
+			SortAndCreateList();
+		}
+	
+		public void SelectAlbum(int idx)
+		{
+			//files[idx]:folder¥ALBUM.xml
+			string foLDER = System.IO.Path.GetDirectoryName(files[idx]);
+			foLDER = foLDER.Substring(2);
+			A_MV_ALBUM.albumFolder = foLDER;
+		}
+	}
+}
