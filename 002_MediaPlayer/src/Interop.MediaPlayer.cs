@@ -244,4 +244,21 @@ namespace MediaPlayer {
                                                                 [In] int WarningType, 
                                                                 [In] int Param, 
                                                                 [In] [MarshalAs(UnmanagedType.BStr)] string Description);
+    
+    public enum ReadyStateConstants {
+        mpReadyStateUninitialized = 0,
+        mpReadyStateLoading = 1,
+        mpReadyStateInteractive = 3,
+        mpReadyStateComplete = 4,
+    }
+    
+    public enum MPPlayStateConstants {
+        mpStopped = 0,
+        mpPaused = 1,
+        mpPlaying = 2,
+        mpWaiting = 3,
+        mpScanForward = 4,
+        mpScanReverse = 5,
+        mpClosed = 6,
+    }
 }

@@ -283,7 +283,7 @@ namespace DorveZa
                 Console.WriteLine("AccessVpInfo-URL:{0}", url);
                 WebRequest objReq = WebRequest.Create(url);
 
-                if( config.netCtrl == NetCtrl.NORMAL ) {
+                if( config.netCtrl == visibleMode.Normal ) {
                     objReq.Timeout = 10000;
                 }
 

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Globalization;
 using System.Management;
-using Microsoft.VisualBasic.Compatibility.VB6;
 using System.Net.Sockets;
 using System.Security;
 using System.Security.Cryptography;

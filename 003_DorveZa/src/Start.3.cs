@@ -125,9 +125,9 @@ using System.Text;
       path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
       string fname = System.IO.Path.GetFileName(System.Windows.Forms.Application.ExecutablePath).ToLower();
       if (fname.StartsWith("dorvezap2p") == true){
-	path += @"\tsamap.xml";
+	path += System.IO.Path.DirectorySeparatorChar + "tsamap.xml";
       } else {
-	path += @"\tsama.xml";
+	path += System.IO.Path.DirectorySeparatorChar + "tsama.xml";
       }
       return path;
     }
@@ -358,15 +358,15 @@ using System.Text;
 	  if (fname.Length > 0) {
 	    UcDirList uDirList = new UcDirList();
 	    uDirList.startFrm = this;
-	    uDirList.ReadFile(dir + @"\ama-folder.xml");
-	    if (uDirList.UpdateCash(dir + @"\ama-folder.xml") == true){
-	      uDirList.WriteFile(dir + @"\ama-folder.xml");
+	    uDirList.ReadFile(dir + System.IO.Path.DirectorySeparatorChar + "ama-folder.xml");
+	    if (uDirList.UpdateCash(dir + System.IO.Path.DirectorySeparatorChar + "ama-folder.xml") == true){
+	      uDirList.WriteFile(dir + System.IO.Path.DirectorySeparatorChar + "ama-folder.xml");
 	    }
 	    
 	    if (uDirList.dtFile.Rows.Count == 0){
 	      if ((uDirList.comment == null)||
 		  (uDirList.comment == "")){
-		System.IO.File.Delete(dir + @"\ama-folder.xml");
+		System.IO.File.Delete(dir + System.IO.Path.DirectorySeparatorChar + "ama-folder.xml");
 		object [] keys = new object [1];
 		keys[0] = dir; 
 		System.Data.DataRow found = dtDirName.Rows.Find(keys);

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Data;
 using System.IO;
-using DorveZa.Util;
 
 namespace DorveZa
 {
@@ -190,7 +189,7 @@ namespace DorveZa
 			{pnlOnline.Height = config.pnlOnlineH;}
 
 			cbThumb.SelectedIndex = config.thumbFormat;
-			if (config.netCtrl == visibleMode.Not)
+			if (config.netCtrl == visibleMode.Invisible)
 			{
 				btnUpList.Visible = false;
 				pnlNetSetting.Visible = false;
@@ -338,8 +337,8 @@ namespace DorveZa
 
 			this.cbAlbum.MouseDown += new System.Windows.Forms.MouseEventHandler(this.cbAlbum_MouseDown);
 
-			dtDirName.ColumnChanged += new System.Data.DataColumnChangeEventHandler(this.OnColumnChanged);
-			dtDirName.ColumnChanging += new System.Data.DataColumnChangeEventHandler(this.OnColumnChanging);
+			dtDirName.ColumnChanged += new System.Data.DataColumnChangeEventHandler(OnColumnChanged);
+			dtDirName.ColumnChanging += new System.Data.DataColumnChangeEventHandler(OnColumnChanging);
 		}
 
 		private int login()

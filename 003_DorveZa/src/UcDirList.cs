@@ -374,7 +374,7 @@ namespace DorveZa
 				if (r["ColStatus"] != DBNull.Value && (int)r["ColStatus"] == 1)
 				{
 					DataRow dr = dtFile.NewRow();
-					dr["ColAttrFile"]   = dirPath + "\\" + r["ColAttrFile"];
+					dr["ColAttrFile"]   = dirPath + System.IO.Path.DirectorySeparatorChar + r["ColAttrFile"];
 					dr["ColMovieFile"]     = r["ColMovieFile"];
 					dr["ColMovieFileSize"] = r["ColMovieFileSize"];
 					dr["ColMovieFileSec"]    = r["ColMovieFileSec"];

@@ -1,0 +1,1 @@
+namespace AxMediaPlayer { public class AxMediaPlayer : System.Windows.Forms.Control {} }

@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DorveZa.Tests
+{
+	/// <summary>
+	/// Starts the program's main window as Main does, in a working folder of the test's own, and
+	/// closes every dialog that opens on the way (the licence dialog, message boxes), keeping
+	/// their texts in Dialogs. Private members of the forms are reached through Call and Field.
+	/// </summary>
+	public class AppHost : IDisposable
+	{
+		public string Dir;
+		public Start Start;
+		public List<string> Dialogs = new List<string>();
+		Timer closer = new Timer();
+
+		public AppHost()
+		{
+			Dir = Path.Combine(Path.GetTempPath(), "dz-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Dir);
+			Environment.CurrentDirectory = Dir;
+			closer.Interval = 200;
+			closer.Tick += delegate { CloseDialogs(); };
+			closer.Start();
+		}
+
+		public string Path2(params string[] parts)
+		{
+			return Path.Combine(Dir, Path.Combine(parts));
+		}
+
+		public Start Open()
+		{
+			Start = new Start();
+			Start.Show();
+			Pump(300);
+			return Start;
+		}
+
+		/// <summary>Closes the open modal dialogs, keeping their title and texts.</summary>
+		public void CloseDialogs()
+		{
+			foreach (Form f in new List<Form>(EnumForms()))
+			{
+				if (f == Start || !f.Modal)
+					continue;
+				Dialogs.Add(f.Text + "|" + Texts(f));
+				f.DialogResult = DialogResult.Cancel;
+				f.Close();
+			}
+		}
+
+		public static IEnumerable<Form> EnumForms()
+		{
+			foreach (Form f in Application.OpenForms)
+				yield return f;
+		}
+
+		public static string Texts(Control c)
+		{
+			string s = "";
+			foreach (Control k in c.Controls)
+				s += k.Text + "|" + Texts(k);
+			return s;
+		}
+
+		/// <summary>Lets the window's messages and timers run for ms milliseconds.</summary>
+		public static void Pump(int ms)
+		{
+			DateTime end = DateTime.Now.AddMilliseconds(ms);
+			while (DateTime.Now < end)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(20);
+			}
+		}
+
+		/// <summary>Pumps until cond holds or ms milliseconds pass; returns cond.</summary>
+		public static bool Until(Func<bool> cond, int ms)
+		{
+			DateTime end = DateTime.Now.AddMilliseconds(ms);
+			while (!cond() && DateTime.Now < end)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(20);
+			}
+			return cond();
+		}
+
+		public static object Call(object o, string name, params object[] args)
+		{
+			Type t = o as Type ?? o.GetType();
+			MethodInfo m = t.GetMethod(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+			return m.Invoke(o is Type ? null : o, args);
+		}
+
+		public static T Field<T>(object o, string name)
+		{
+			Type t = o as Type ?? o.GetType();
+			return (T)t.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(o is Type ? null : o);
+		}
+
+		public static void SetField(object o, string name, object value)
+		{
+			Type t = o as Type ?? o.GetType();
+			t.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).SetValue(o is Type ? null : o, value);
+		}
+
+		public void Dispose()
+		{
+			closer.Stop();
+			if (Start != null && !Start.IsDisposed)
+				Start.Dispose();
+			Environment.CurrentDirectory = Path.GetTempPath();
+			try { Directory.Delete(Dir, true); } catch { }
+		}
+	}
+}
