@@ -25,12 +25,13 @@ namespace DorveZa.Tests
 				Assert.Equal(1, dirs.Rows.Count);
 				Assert.Equal(Path.Combine("ALBUM-001", "x"), (string)dirs.Rows[0]["ColDirName"]);
 				Assert.Equal("folder x", (string)dirs.Rows[0]["ColComment"]);
-				int firstDialogs = h.Dialogs.Count;
+				string info = RM.l.GetString("MSGBOX_TITLEBAR_INFO") + "|";
+				Assert.Contains(h.Dialogs, d => d.StartsWith(info));
 				s.Close();
 
 				h.Dialogs.Clear();
 				h.Open();
-				Assert.Equal(firstDialogs - 1, h.Dialogs.Count);
+				Assert.DoesNotContain(h.Dialogs, d => d.StartsWith(info));
 			}
 		}
 	}
