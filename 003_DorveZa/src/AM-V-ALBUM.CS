@@ -145,7 +145,7 @@ namespace DorveZa
 				//取得したディスク名にフォルダ名をつける
 				if(argument_diskname == "")
 				{
-					rtn=albumFolder+@"\"+albumFolderRoot;
+					rtn=albumFolder+Path.DirectorySeparatorChar+albumFolderRoot.TrimStart(Path.DirectorySeparatorChar);
 				}
 				else
 				{
@@ -217,7 +217,7 @@ namespace DorveZa
 			{
 				DateTime dt=Directory.GetCreationTime(folderName);
 				string timeString=dt.ToString("yyMMdd-HHmmss");
-				rtn=albumFolder+@"\DVD_Video\"+timeString+@"\"+pathDirectory;
+				rtn=Path.Combine(albumFolder, "DVD_Video", timeString, pathDirectory.TrimStart(Path.DirectorySeparatorChar));
 			}
 			else
 			{
@@ -326,8 +326,8 @@ namespace DorveZa
 				// サムネールファイルを移動する
 				for(int j=0;j<fe.nImgs;j++)
 				{
-					string fromjpg = albDirName+"\\"+Path.GetFileNameWithoutExtension(fe.movieFile)+j.ToString("D2")+".jpg";
-					string tojpg = dirName+"\\"+Path.GetFileNameWithoutExtension(fn)+j.ToString("D2")+".jpg";
+					string fromjpg = Path.Combine(albDirName, Path.GetFileNameWithoutExtension(fe.movieFile)+j.ToString("D2")+".jpg");
+					string tojpg = Path.Combine(dirName, Path.GetFileNameWithoutExtension(fn)+j.ToString("D2")+".jpg");
 					if(isCopy)
 					{
 						File.Copy(fromjpg, tojpg);
@@ -339,10 +339,10 @@ namespace DorveZa
 				}
 
 				// 改ファイル情報ファイルを削除して新しく作る
-				string fromPath=albDirName+"\\" + Path.GetFileNameWithoutExtension(fe.movieFile) + ".xml";
+				string fromPath=Path.Combine(albDirName, Path.GetFileNameWithoutExtension(fe.movieFile) + ".xml");
 				if(!isCopy) File.Delete(fromPath);
 				fe.movieFile=fn;
-				string to=dirName + @"\" + Path.GetFileNameWithoutExtension(fn) + ".xml";
+				string to=Path.Combine(dirName, Path.GetFileNameWithoutExtension(fn) + ".xml");
 				FileEval.WriteFileEval(to, fe);
 			}
 			catch(Exception e)

@@ -515,7 +515,7 @@ namespace DorveZa
 
 						startFrm.StatusPrint(0, RM.l.GetString("DV_SM_DURATION") + totalTimeStr);
 
-						string targetFile = amaFolder + "\\" + titleStr + ".xml";
+						string targetFile = amaFolder + Path.DirectorySeparatorChar + titleStr + ".xml";
 
 						// An existing entry file is never overwritten; it is only reported as
 						// already registered.
@@ -525,10 +525,10 @@ namespace DorveZa
 							DateTime dt        = Directory.GetCreationTime(dvdDir);
 							string dtstr       = dt.ToString("yyMMdd-HHmmss");
 
-							// Format "DVD_Video-" + yyMMdd-HHmmss + "-" + dvdDir + "\" + titleStr;
+							// Format "DVD_Video-" + yyMMdd-HHmmss + "-" + dvdDir + separator + titleStr;
 							// setMovie strips a prefix of exactly that fixed length to recover
 							// dvdDir, so both places must keep the same layout.
-							aFe.movieFile      = "DVD_Video-" + dtstr + "-" + dvdDir + "\\" + titleStr;
+							aFe.movieFile      = "DVD_Video-" + dtstr + "-" + dvdDir + Path.DirectorySeparatorChar + titleStr;
 							aFe.nImgs          = 0;
 							aFe.movieFileSize  = changeTimeStrToSec(totalTimeStr);
 							aFe.movieFileSec   = changeTimeStrToSec(totalTimeStr);

@@ -153,7 +153,7 @@ namespace DorveZa
 			this.lnkMovieFile.Font = new System.Drawing.Font("MS UI Gothic", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(128)));
 			this.lnkMovieFile.Location = new System.Drawing.Point(112, 376);
 			this.lnkMovieFile.Name = "lnkMovieFile";
-			this.lnkMovieFile.Size = new System.Drawing.Size(560, 12);
+			this.lnkMovieFile.Size = new System.Drawing.Size(560, 16);
 			this.lnkMovieFile.TabIndex = 76;
 			this.lnkMovieFile.TabStop = true;
 			this.lnkMovieFile.Text = "lnkMovieFile";
@@ -277,7 +277,7 @@ namespace DorveZa
 					// D2 pads the index to two digits, so movie "clip.avi" with m=3 maps to
 					// "<ColOrgDirName>\clip03.jpg".
 					string mm = m.ToString("D2");
-					imgList[ct].imgPath = (String)dvMerge[j]["ColOrgDirName"] + "\\" + Path.GetFileNameWithoutExtension(fe.movieFile) + mm + ".jpg";
+					imgList[ct].imgPath = (String)dvMerge[j]["ColOrgDirName"] + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(fe.movieFile) + mm + ".jpg";
 					imgList[ct].listPos = j;
 					imgList[ct].captPos = m;
 					ct++;
@@ -287,6 +287,7 @@ namespace DorveZa
 			// trackbar の準備
 			tbChange.Minimum = 1;
 			tbChange.Maximum = nImgs;
+			tbChange.Value = tbChange.Minimum; // Mono の TrackBar は Minimum で Value を上げない
 
 			// lblOrder の Text
 			lblOrder.Text = "1/" + dvMerge.Count;
@@ -417,7 +418,7 @@ namespace DorveZa
 			// The xml path is built like the image path, as ColOrgDirName\<movie base name>.xml.
 			FileEval fe = (FileEval)dvMerge[imgList[tbChange.Value-1].listPos]["ColFileEval"];
 			string revBName = Path.GetFileNameWithoutExtension(fe.movieFile);
-			string revFileName = (string)dvMerge[imgList[tbChange.Value-1].listPos]["ColOrgDirName"] + "\\" + revBName + ".xml";
+			string revFileName = (string)dvMerge[imgList[tbChange.Value-1].listPos]["ColOrgDirName"] + Path.DirectorySeparatorChar + revBName + ".xml";
 			// Each field is compared before writing, so the file is rewritten only for a real
 			// change, and the whole fe is saved each time.
 			if(fe.level != cbLevel.SelectedIndex){

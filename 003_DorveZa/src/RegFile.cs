@@ -31,7 +31,7 @@ namespace DorveZa {
             string fileBody = Path.GetFileNameWithoutExtension(vfileName);
             startFrm.DebugPrint(movieFile);
             albumFolder = A_MV_ALBUM.getAlbumFolder(movieFile);
-            string statsPath = albumFolder + @"\" + fileBody + ".xml";
+            string statsPath = albumFolder + Path.DirectorySeparatorChar + fileBody + ".xml";
             if (File.Exists(statsPath)){
                 startFrm.StatusPrint(1, 
                     RM.l.GetString("RF_SM_OVERRIDE"));
@@ -117,7 +117,7 @@ namespace DorveZa {
             string fileBody = Path.GetFileNameWithoutExtension(vfileName);
             startFrm.DebugPrint(movieFile);
             albumFolder = A_MV_ALBUM.getAlbumFolder(movieFile);
-            string statsPath = albumFolder + @"\" + fileBody + ".xml";
+            string statsPath = albumFolder + Path.DirectorySeparatorChar + fileBody + ".xml";
             if (File.Exists(statsPath)){
                 startFrm.StatusPrint(1, 
                     RM.l.GetString("RF_SM_OVERRIDE"));

@@ -259,7 +259,7 @@ namespace DorveZa
 					// アルバムフォルダ名を取得
 					string orgDir = (string)dtMerge.Rows[r]["ColOrgDirName"];
 					// このファイルアルバム＋ファイル名＋拡張子が対象アルバムデータ名
-					string aaeFile = orgDir +"\\"+Path.GetFileNameWithoutExtension((string)dtMerge.Rows[r]["ColMovieFile"])+".xml";
+					string aaeFile = Path.Combine(orgDir, Path.GetFileNameWithoutExtension((string)dtMerge.Rows[r]["ColMovieFile"])+".xml");
 					// ファイルが存在すれば、データを読み出して評価
 					if(File.Exists(aaeFile))
 					{

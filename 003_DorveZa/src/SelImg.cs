@@ -508,7 +508,7 @@ namespace DorveZa
 			toolTip1.SetToolTip(this.lbLevel,    RM.l.GetString("TT_CBLEVEL"));
 
 			// 既に登録済の場合の情報取得
-			String filetitle = albumFolder + "\\" + fileBody + ".xml";
+			String filetitle = albumFolder + Path.DirectorySeparatorChar + fileBody + ".xml";
 			if (File.Exists(filetitle)) {
 				FileEval fei = FileEval.ReadFileEval(filetitle);
 				if (fei != null) {
@@ -598,7 +598,7 @@ namespace DorveZa
 				if (stordImgAttr[i].fn != null) {
 					// キャプチャ画像をコピーする
 					String no = captionNo.ToString("D2");
-					stordImgAttr[i].dest = albumFolder + "\\" + fileBody+no + ".jpg";
+					stordImgAttr[i].dest = albumFolder + Path.DirectorySeparatorChar + fileBody+no + ".jpg";
 					fev.img[i].pos = stordImgAttr[i].pos;
 					fev.img[i].sec = stordImgAttr[i].sec;
 					if (File.Exists(stordImgAttr[i].dest)) {
@@ -630,7 +630,7 @@ namespace DorveZa
 				}
 			}
 
-			String filetitle = albumFolder + "\\" + fileBody + ".xml";
+			String filetitle = albumFolder + Path.DirectorySeparatorChar + fileBody + ".xml";
 			// If the description cannot be written, the frame copies just made are deleted again.
 			// The status message and the OK result below follow in either case.
 			if (!FileEval.WriteFileEval(filetitle, fev)) {
@@ -696,7 +696,7 @@ namespace DorveZa
 				}
 
 				try {
-					string dstmv = s + "\\" + Path.GetFileName(movieFile);
+					string dstmv = s + Path.DirectorySeparatorChar + Path.GetFileName(movieFile);
 					File.Move(movieFile, dstmv);
 					tbFolder.Text = s;
 					// movieFile and albumFolder are updated only after File.Move succeeds, so a

@@ -528,7 +528,7 @@ namespace DorveZa
 		private bool regSingleDir(String dirPath)
 		{
 			String dvAlFr = A_MV_ALBUM.getAlbumFolder(dirPath, true);
-			String ucXml =  dvAlFr + "\\ama-folder.xml";
+			String ucXml =  dvAlFr + Path.DirectorySeparatorChar + "ama-folder.xml";
 
 			if (File.Exists(ucXml) == false)
 			{
@@ -548,7 +548,7 @@ namespace DorveZa
 		private string regDvd(string dirPath)
 		{
 			String dvAlFr = A_MV_ALBUM.getDvdAlbumFolder(dirPath);
-			String ucXml =  dvAlFr + "\\ama-folder.xml";
+			String ucXml =  dvAlFr + Path.DirectorySeparatorChar + "ama-folder.xml";
 
 			if (File.Exists(ucXml) == false)
 			{

@@ -139,9 +139,9 @@ namespace DorveZa
                     System.Console.WriteLine("showMergeList : {0}, {1}", i0.ToString(), newDir);
                     UcDirList aDirList = (UcDirList)dtDirName.Rows[i]["ColUcDirList"];
                     // リストをアップデートする  存在チェック、ファイルチェック
-                    if ( aDirList.UpdateCash(newDir+"\\ama-folder.xml") ) {
+                    if ( aDirList.UpdateCash(newDir+Path.DirectorySeparatorChar+"ama-folder.xml") ) {
                         // リストをキャッシュにライトバックする
-                        aDirList.WriteFile(newDir+"\\ama-folder.xml");
+                        aDirList.WriteFile(newDir+Path.DirectorySeparatorChar+"ama-folder.xml");
                         dtDirName.Rows[i]["ColNFiles"] = aDirList.dtFile.Rows.Count;
                     }
 
@@ -154,7 +154,7 @@ namespace DorveZa
                         DataRow dr1 = dtMerge.Rows.Find(findCol);
 
                         if ( dr1 == null ) { // 登録なし
-                            string iniEvalPath = dtDirName.Rows[i]["ColDirName"]+"\\"+(string)myRow["ColAttrFile"];
+                            string iniEvalPath = Path.Combine((string)dtDirName.Rows[i]["ColDirName"], (string)myRow["ColAttrFile"]);
                             FileEval fe = FileEval.ReadFileEval(iniEvalPath);
                             
                             // ハッシュがない場合はハッシュを求める
@@ -198,7 +198,7 @@ namespace DorveZa
                     if ( cbxShowUnreg.Checked && ( sShowUnreg == null ) ) {
                         // ファイルが一つもなかった場合は
                         // 擬似ムービーを作って未登録抽出をそれを使って行う
-                        sShowUnreg = aDirList.dirPath+"\\dummy.mpg";
+                        sShowUnreg = aDirList.dirPath+Path.DirectorySeparatorChar+"dummy.mpg";
                     }
                     if ( cbxShowUnreg.Checked && ( sShowUnreg != null )) {
                         // 未登録、未アップロードが含まれる場合、
@@ -355,7 +355,7 @@ namespace DorveZa
                     } else {
                         aDirList.comment = (string)args.Row["ColComment"];
                     }
-                    aDirList.WriteFile((string)args.Row["ColDirName"]+"\\ama-folder.xml");
+                    aDirList.WriteFile((string)args.Row["ColDirName"]+Path.DirectorySeparatorChar+"ama-folder.xml");
                 }
             }
         }

@@ -115,7 +115,7 @@ namespace DorveZa
 						System.Console.WriteLine("count={0}",dtOnline.Rows.Count);
 						DataRow dr=dtOnline.Rows.Find(keys);
 						if( dr!=null ){
-							string	chkFile=A_MV_ALBUM.p2pFolder + "\\" +  dr["ColNickName"] + "\\ama-dnload.xml";
+							string	chkFile=A_MV_ALBUM.p2pFolder + Path.DirectorySeparatorChar +  dr["ColNickName"] + Path.DirectorySeparatorChar + "ama-dnload.xml";
 							int		localNo=chksumUpload(chkFile);
 							int		remoteNo=Convert.ToInt32(items[3]);
 							dr["ColNickName"]=items[0];
@@ -171,11 +171,11 @@ namespace DorveZa
 		//メンバー名のフォルダがP2Pフォルダ直下に収まるか
 		private bool isInsideP2pFolder(string nickName){
 			try{
-				string baseDir=Path.GetFullPath(A_MV_ALBUM.p2pFolder + "\\");
-				string dir=Path.GetFullPath(A_MV_ALBUM.p2pFolder + "\\" + nickName);
+				string baseDir=Path.GetFullPath(A_MV_ALBUM.p2pFolder + Path.DirectorySeparatorChar);
+				string dir=Path.GetFullPath(A_MV_ALBUM.p2pFolder + Path.DirectorySeparatorChar + nickName);
 				return dir.Length > baseDir.Length
 					&& dir.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase)
-					&& dir.IndexOf('\\', baseDir.Length) < 0;
+					&& dir.IndexOf(Path.DirectorySeparatorChar, baseDir.Length) < 0;
 			}catch( Exception ){
 				return false;
 			}
@@ -244,7 +244,7 @@ namespace DorveZa
 			for(int i=0;i<dtOnline.Rows.Count;i++){
 				UcDirList	wUdl=new UcDirList();
 				wUdl.startFrm=this;
-				string	chkFile=A_MV_ALBUM.p2pFolder + "\\" +  dtOnline.Rows[i]["ColNickName"] + "\\ama-dnload.xml";
+				string	chkFile=A_MV_ALBUM.p2pFolder + Path.DirectorySeparatorChar +  dtOnline.Rows[i]["ColNickName"] + Path.DirectorySeparatorChar + "ama-dnload.xml";
 				bool chk=wUdl.ReadFile(chkFile);
 				if( !chk ){
 					dtOnline.Rows.RemoveAt(i);
@@ -627,9 +627,9 @@ namespace DorveZa
 					this.StatusPrint(2,"P2Pメンバー名が不正です。");
 					return;
 				}
-				string		destDnloadLst=A_MV_ALBUM.p2pFolder + "\\" +  dr["ColNickName"];
+				string		destDnloadLst=A_MV_ALBUM.p2pFolder + Path.DirectorySeparatorChar +  dr["ColNickName"];
 				Directory.CreateDirectory(destDnloadLst);
-				destDnloadLst=destDnloadLst + "\\ama-dnload.xml";
+				destDnloadLst=Path.Combine(destDnloadLst, "ama-dnload.xml");
 				if( isOnline ){
 					if( (int)dr["ColIsOl"]==20 || (int)dr["ColIsOl"]==30 ){
 						File.Delete(destDnloadLst);

@@ -244,7 +244,7 @@ namespace DorveZa
 			for (int i=0; i<dtFile.Rows.Count; i++)
 			{
 				string ettFile = (string)dtFile.Rows[i]["ColAttrFile"];
-				ettFile = fo + "\\" + System.IO.Path.GetFileName(ettFile);
+				ettFile = fo + System.IO.Path.DirectorySeparatorChar + System.IO.Path.GetFileName(ettFile);
 				if (!System.IO.File.Exists(ettFile))
 				{
 					return false;
@@ -259,7 +259,7 @@ namespace DorveZa
 				for (int j=0; j<fe.nImgs; j++)
 				{
 					string ss = j.ToString("D2");
-					string imgName = fo + "\\" +
+					string imgName = fo + System.IO.Path.DirectorySeparatorChar +
 						System.IO.Path.GetFileNameWithoutExtension(fe.movieFile) +
 						ss + ".jpg";
 					if (!System.IO.File.Exists(imgName))

@@ -309,7 +309,7 @@ namespace DorveZa
 
 			udl = new UcDirList();
 			udl.startFrm = startFrm;
-			string attrFile = A_MV_ALBUM.p2pFolder + @"\" + nickName + @"\" + "ama-folder.xml";
+			string attrFile = A_MV_ALBUM.p2pFolder + Path.DirectorySeparatorChar + nickName + Path.DirectorySeparatorChar + "ama-folder.xml";
 			udl.ReadFile(attrFile);
 			if(udl.UpdateCash(attrFile))
 			{
@@ -378,7 +378,7 @@ namespace DorveZa
 					if((int)r["ColStatus"] != 2)
 					{
 						#region 属性ファイルのDL
-						string localAttrFile =  A_MV_ALBUM.p2pFolder + @"\" + nickName + @"\" + Path.GetFileName((string)r["ColAttrFile"]);
+						string localAttrFile =  A_MV_ALBUM.p2pFolder + Path.DirectorySeparatorChar + nickName + Path.DirectorySeparatorChar + Path.GetFileName((string)r["ColAttrFile"]);
 						if(isOnline && !File.Exists(localAttrFile))
 						{
 							startFrm.StatusPrint(0,Path.GetFileName((string)r["ColAttrFile"]) + " のサムネイル情報の取得を開始します。");
@@ -397,8 +397,8 @@ namespace DorveZa
 							{
 								string lvlnstr = String.Format("{0:D2}", j);
 								string dir = Path.GetDirectoryName((string)r["ColAttrFile"]);
-								string remThumbFile = dir + @"\" + Path.GetFileNameWithoutExtension(fe.movieFile) + lvlnstr + ".jpg";
-								string localThumbFile = A_MV_ALBUM.p2pFolder + @"\" + nickName + @"\" + Path.GetFileNameWithoutExtension(fe.movieFile) + lvlnstr + ".jpg";
+								string remThumbFile = dir + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(fe.movieFile) + lvlnstr + ".jpg";
+								string localThumbFile = A_MV_ALBUM.p2pFolder + Path.DirectorySeparatorChar + nickName + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(fe.movieFile) + lvlnstr + ".jpg";
 								if(isOnline && !File.Exists(localThumbFile))
 								{
 									P2PComm t  = new P2PComm();
@@ -470,7 +470,7 @@ namespace DorveZa
 			foreach(DataRow r in udl.dtFile.Rows)
 			{
 				FileEval fe = null;
-				string localAttrFile =  A_MV_ALBUM.p2pFolder + @"\" + nickName + @"\" + (string)r["ColAttrFile"];
+				string localAttrFile =  A_MV_ALBUM.p2pFolder + Path.DirectorySeparatorChar + nickName + Path.DirectorySeparatorChar + (string)r["ColAttrFile"];
 
 				DataRow nr = dtList.NewRow();
 				//サムネイルがダウンロード済みか
@@ -489,7 +489,7 @@ namespace DorveZa
 					nr["ColShowMode"] = 1;
 				}
 				nr["ColMovieFile"] = r["ColMovieFile"];
-				nr["ColOrgDirName"] = A_MV_ALBUM.p2pFolder + @"\" + nickName;
+				nr["ColOrgDirName"] = A_MV_ALBUM.p2pFolder + Path.DirectorySeparatorChar + nickName;
 				nr["ColFileEval"] = fe;
 				nr["ColCheck"] = true;
 				nr["ColUcThumb"] = System.DBNull.Value;

@@ -148,9 +148,9 @@ namespace DorveZa {
                         aret = RefreshUpVal(startFrm, 1, nickname, fname);
                     }
                     if (aret.permitUpload == -1) {
-                        fileSize = -2; // 同時接続数超過
+                        fileSize = -3; // 公開していない
                     } else if (aret.permitUpload == -2) {
-                        fileSize = -3;
+                        fileSize = -2; // 同時接続数超過
                     } else { 
                         fs = new FileStream(fname, System.IO.FileMode.Open,
                             FileAccess.Read, FileShare.Read);

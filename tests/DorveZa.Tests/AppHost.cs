@@ -18,6 +18,8 @@ namespace DorveZa.Tests
 		public string Dir;
 		public Start Start;
 		public List<string> Dialogs = new List<string>();
+		/// <summary>The answer CloseDialogs gives the dialogs it closes.</summary>
+		public DialogResult Answer = DialogResult.Cancel;
 		Timer closer = new Timer();
 
 		public AppHost()
@@ -51,7 +53,7 @@ namespace DorveZa.Tests
 				if (f == Start || !f.Modal)
 					continue;
 				Dialogs.Add(f.Text + "|" + Texts(f));
-				f.DialogResult = DialogResult.Cancel;
+				f.DialogResult = Answer;
 				f.Close();
 			}
 		}

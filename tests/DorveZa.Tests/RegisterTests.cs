@@ -1,0 +1,91 @@
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+namespace DorveZa.Tests
+{
+	public class RegisterTests
+	{
+		static void MakeMovie(string path, int sec)
+		{
+			ProcessStartInfo psi = new ProcessStartInfo("ffmpeg", "-v error -y -f lavfi -i testsrc=duration=" + sec + ":size=160x120:rate=25 \"" + path + "\"");
+			psi.UseShellExecute = false;
+			Process.Start(psi).WaitForExit();
+		}
+
+		static void Drop(Start s, string path)
+		{
+			DataObject d = new DataObject(DataFormats.FileDrop, new string[] { path });
+			AppHost.Call(s, "tbDrag_DragDrop", AppHost.Field<TextBox>(s, "tbDrag"), new DragEventArgs(d, 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy));
+		}
+
+		[Fact]
+		public void DroppedFolderIsRegisteredInBatchWithCaptures()
+		{
+			using (AppHost h = new AppHost())
+			{
+				Start s = h.Open();
+				ConfigData config = AppHost.Field<ConfigData>(s, "config");
+				config.searchRecursive = true;
+				config.showCaptWindow = true;
+				string dir = h.Path2("movies");
+				Directory.CreateDirectory(dir);
+				MakeMovie(Path.Combine(dir, "a.mpg"), 3);
+				MakeMovie(Path.Combine(dir, "b.avi"), 10);
+
+				Drop(s, dir);
+
+				string[] names = { "a.mpg", "b.avi" };
+				int[][] secs = { new int[] { 0, 1, 2 }, new int[] { 0, 1, 3, 4, 5, 6, 8, 9 } };
+				for (int m = 0; m < 2; m++)
+				{
+					string movie = Path.Combine(dir, names[m]);
+					string body = Path.GetFileNameWithoutExtension(movie);
+					string album = Path.Combine("ALBUM-001", dir.TrimStart('/'));
+					FileEval fe = FileEval.ReadFileEval(Path.Combine(album, body + ".xml"));
+					Assert.Equal(movie, fe.movieFile);
+					Assert.Equal((int)new FileInfo(movie).Length, fe.movieFileSize);
+					Assert.Equal(m == 0 ? 3 : 10, fe.movieFileSec);
+					Assert.NotEqual("", fe.hash);
+					Assert.Equal(secs[m].Length, fe.nImgs);
+					for (int i = 0; i < fe.nImgs; i++)
+					{
+						Assert.Equal(secs[m][i], fe.img[i].sec);
+						using (Image img = Image.FromFile(Path.Combine(album, body + i.ToString("D2") + ".jpg")))
+							Assert.True(img.Width > 0);
+					}
+					Assert.False(File.Exists(Path.Combine(album, body + fe.nImgs.ToString("D2") + ".jpg")));
+					// frames at other positions differ (the test source changes over time)
+					Assert.NotEqual(File.ReadAllBytes(Path.Combine(album, body + "00.jpg")), File.ReadAllBytes(Path.Combine(album, body + "02.jpg")));
+				}
+			}
+		}
+
+		[Fact]
+		public void NonMovieAndOverLimitAreRefused()
+		{
+			using (AppHost h = new AppHost())
+			{
+				Start s = h.Open();
+				TextBox status = AppHost.Field<TextBox>(s, "tbDrag");
+				string fake = h.Path2("fake.mpg");
+				File.WriteAllText(fake, "not a movie");
+				Drop(s, fake);
+				Assert.True(AppHost.Until(() => status.Text.Contains("動画ファイルを開けません：fake.mpg"), 10000));
+
+				// over the file count limit of an unregistered copy: refused with a message
+				string movie = h.Path2("m.mpg");
+				MakeMovie(movie, 1);
+				s.currentRegFiles = A_MV_ALBUM.maxFreeMgmtLimit;
+				h.Dialogs.Clear();
+				Drop(s, movie);
+				AppHost.Pump(500);
+				Assert.Single(h.Dialogs);
+				Assert.DoesNotContain("保存して閉じる", h.Dialogs[0]);
+				Assert.False(Directory.Exists(Path.Combine("ALBUM-001", h.Dir.TrimStart('/'))));
+			}
+		}
+	}
+}
