@@ -92,7 +92,8 @@ namespace DorveZa
 
 			login();
 
-			cbAlbum.SelectedItem = config.curentAlbum;
+			if (cbAlbum.Items.Contains(config.curentAlbum))	// Mono は無い項目で SelectedIndex を -1 にする
+			{cbAlbum.SelectedItem = config.curentAlbum;}
 			A_MV_ALBUM.albumList.SelectAlbum(cbAlbum.SelectedIndex);
 
 			tpLocal.Text = RM.l.GetString("START_TPLOCAL_TEXT");

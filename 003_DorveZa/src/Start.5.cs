@@ -391,6 +391,8 @@ namespace DorveZa
             config.sortType = cbSort.SelectedIndex;
             
             config.numMaxUp = (int)nudMaxUp.Value;
+            config.captTimeout = (int)nudTimeout.Value;
+            config.numInList = (int)nudNList.Value;
             config.isAutoDnload = cbxAutoDnload.Checked;
             
             // 幅レイアウト

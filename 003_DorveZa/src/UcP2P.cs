@@ -143,9 +143,9 @@ namespace DorveZa
 																		  this.dcShowMode,
 																		  this.dcPrio});
 			this.dtList.Constraints.AddRange(new System.Data.Constraint[] {
-																			  new System.Data.UniqueConstraint("Constraint1", new System.Data.DataColumn[] {
-																																							   this.dcMovieFile,
-																																							   this.dcOrgDirName}, true)});
+																			  new System.Data.UniqueConstraint("Constraint1", new string[] {
+																																							   "ColMovieFile",
+																																							   "ColOrgDirName"}, true)});
 			this.dtList.PrimaryKey = new System.Data.DataColumn[] {
 																	  this.dcMovieFile,
 																	  this.dcOrgDirName};

@@ -3,13 +3,19 @@ using System.Windows.Forms;
 
 namespace DorveZa
 {
-	// Compile-only shell: filled by the play issue.
-	public class WMCtrlSep : System.Windows.Forms.Form
+	// 別窓プレイヤー (config.isSeparateWmp)。WMCtrl と同じで、窓の位置と大きさだけ WMCtrlSep の設定に持つ
+	public class WMCtrlSep : WMCtrl
 	{
-		public PictureBox[] clientPbx;
-		public int[] secArry;
-		public Start startFrm;
-		public void setMovie(string playFile, string orgFile, int totalSec, int startSec, bool autoPlayNext, string fePath) {}
-		public void startMovie() {}
+		protected override void loadPlace()
+		{
+			Location          = startFrm.GetWMCtrlSepLocation();
+			Size              = startFrm.GetWMCtrlSepSize();
+		}
+
+		protected override void savePlace()
+		{
+			startFrm.SetWMCtrlSepLocation(Left, Top);
+			startFrm.SetWMCtrlSepSize(Size.Width, Size.Height);
+		}
 	}
 }

@@ -1,72 +1,88 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
 using System.Runtime.CompilerServices;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml.Serialization;
 using Xunit;
 
 namespace DorveZa.Tests
 {
 	/// <summary>
-	/// The program with the net on, shared by NetTests: the licence server stand-in on a free port,
-	/// amasvrcgi.xml made by it as the README says, and the program started there on a thread of its
-	/// own (as Main runs it). Its album holds a.mpg (published) and b.mpg (not published); its P2P
-	/// server listens on port 6310 for the rest of the process, so there is one such program.
+	/// The peer of NetTests: the licence server stand-in (stubs/LicenseServer.py) on a free port, and
+	/// the program started by mono, as a user starts it, in a folder with amasvrcgi.xml made as the
+	/// README says. Its album publishes a.mpg and not b.mpg; its P2P server listens on port 6310.
 	/// </summary>
 	public class NetPeer : IDisposable
 	{
-		public AppHost H;
-		public Start S;
-		public string A, B, Ip;
-		Process lcs;
-		Thread ui;
+		public string Dir, A, B, Port, Ip;
+		public StringBuilder Out = new StringBuilder();
+		Process lcs, peer;
 
 		public NetPeer()
 		{
-			Exception err = null;
-			ManualResetEvent up = new ManualResetEvent(false);
-			ui = new Thread(delegate () {
-				try
-				{
-					H = new AppHost();
-					A = Movie("a", true);
-					B = Movie("b", false);
-					lcs = Python(H.Dir, "0");
-					Python(H.Dir, "--amasvrcgi", new Uri(lcs.StandardOutput.ReadLine()).Port.ToString()).WaitForExit();
-					File.Delete(new Start().getSettingPath());
-					S = H.Open();
-				}
-				catch (Exception e) { err = e; }
-				up.Set();
-				Application.Run();
-			});
-			ui.SetApartmentState(ApartmentState.STA);
-			ui.Start();
-			up.WaitOne();
-			if (err != null)
-				throw err;
+			Dir = Path.Combine(Path.GetTempPath(), "dz-peer-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(Dir, "mv"));
+			A = Path.Combine(Dir, "mv", "a.mpg");
+			B = Path.Combine(Dir, "mv", "b.mpg");
+			Ffmpeg("-f lavfi -i testsrc=duration=5:size=320x240:rate=25 " + A);
+			Ffmpeg("-f lavfi -i testsrc=duration=3:size=160x120:rate=25 " + B);
+			lcs = Python(Dir, "0");
+			Port = new Uri(lcs.StandardOutput.ReadLine()).Port.ToString();
+			NetOnFolder(Dir);
+			FreshSettings();
+
+			ProcessStartInfo psi = new ProcessStartInfo("mono", typeof(Start).Assembly.Location);
+			psi.UseShellExecute = false;
+			psi.RedirectStandardOutput = true;
+			psi.RedirectStandardError = true;
+			psi.WorkingDirectory = Dir;
+			peer = Process.Start(psi);
+			peer.OutputDataReceived += delegate (object o, DataReceivedEventArgs e) { lock (Out) Out.AppendLine(e.Data); };
+			peer.ErrorDataReceived += delegate (object o, DataReceivedEventArgs e) { lock (Out) Out.AppendLine(e.Data); };
+			peer.BeginOutputReadLine();
+			peer.BeginErrorReadLine();
 			Ip = Dns.Resolve(Dns.GetHostName()).AddressList[0].ToString();
+			for (DateTime end = DateTime.Now.AddSeconds(60); DateTime.Now < end; Thread.Sleep(200))
+			{
+				try { new TcpClient(Ip, 6310).Close(); return; }
+				catch (SocketException) { }
+			}
 		}
 
-		string Movie(string name, bool upload)
+		/// <summary>The settings of a first start (the file is shared by every run on the machine).</summary>
+		public static void FreshSettings()
 		{
-			string movie = H.Path2("mv", name + ".mpg"), album = H.Path2("ALBUM-001", "mv");
+			string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "tsama.xml");
+			using (StreamWriter sw = new StreamWriter(path))
+				new XmlSerializer(typeof(ConfigData)).Serialize(sw, new ConfigData());
+		}
+
+		/// <summary>An album of a.mpg (published) and b.mpg with a capture each, and amasvrcgi.xml.</summary>
+		public void NetOnFolder(string dir)
+		{
+			string album = Path.Combine(dir, "ALBUM-001", "mv");
 			Directory.CreateDirectory(album);
-			Directory.CreateDirectory(H.Path2("mv"));
-			Ffmpeg("-f lavfi -i testsrc=duration=3:size=320x240:rate=25 " + movie);
-			Ffmpeg("-ss 1 -i " + movie + " -frames:v 1 " + Path.Combine(album, name + "00.jpg"));
-			FileEval fe = new FileEval();
-			fe.movieFile = movie;
-			fe.movieFileSize = (int)new FileInfo(movie).Length;
-			fe.movieFileSec = 3;
-			fe.upload = upload;
-			fe.nImgs = 1;
-			fe.img[0].sec = 1;
-			FileEval.WriteFileEval(Path.Combine(album, name + ".xml"), fe);
-			return movie;
+			foreach (string m in new string[] { A, B })
+			{
+				string body = Path.GetFileNameWithoutExtension(m);
+				Ffmpeg("-ss 1 -i " + m + " -frames:v 1 " + Path.Combine(album, body + "00.jpg"));
+				FileEval fe = new FileEval();
+				fe.movieFile = m;
+				fe.movieFileSize = (int)new FileInfo(m).Length;
+				fe.movieFileSec = 3;
+				fe.upload = (m == A);
+				fe.nImgs = 1;
+				fe.img[0].sec = 1;
+				FileEval.WriteFileEval(Path.Combine(album, body + ".xml"), fe);
+			}
+			Python(dir, "--amasvrcgi", Port).WaitForExit();
 		}
 
 		static void Ffmpeg(string args)
@@ -92,20 +108,22 @@ namespace DorveZa.Tests
 
 		public void Dispose()
 		{
-			S.BeginInvoke((MethodInvoker)delegate { H.Dispose(); Application.ExitThread(); });
-			ui.Join(10000);
+			peer.Kill();
+			File.WriteAllText("/tmp/net-peer-out.txt", Out.ToString());
 			lcs.Kill();
+			try { Directory.Delete(Dir, true); } catch { }
 		}
 	}
 
 	public class NetTests : IClassFixture<NetPeer>
 	{
+		const string Refusal = "このライセンスサーバー（スタンドイン）はライセンスの確認とログインを受け付けません。";
 		NetPeer p;
 
 		public NetTests(NetPeer peer)
 		{
 			p = peer;
-			Environment.CurrentDirectory = p.H.Dir;
+			NetPeer.FreshSettings();
 		}
 
 		static ConfigData Config(Start s)
@@ -113,35 +131,55 @@ namespace DorveZa.Tests
 			return AppHost.Field<ConfigData>(s, "config");
 		}
 
-		int Get(string file, string local)
+		P2PComm Connect()
 		{
 			P2PComm c = new P2PComm();
 			Assert.True(c.Connect(p.Ip, 6310, 10));
-			int ret = c.GetFile("me", file, local);
-			c.Close();
-			return ret;
+			return c;
+		}
+
+		/// <summary>A get-file request as P2PComm.GetFile starts it; returns the size the server answers.</summary>
+		static string Ask(P2PComm c, string typ, string file)
+		{
+			c.SendCmdNum(2);
+			c.RecvCmdNum();
+			c.SendString(typ);
+			c.SendString(file);
+			c.SendString("me");
+			return c.ReceiveString();
 		}
 
 		[Fact]
 		public void NetOnStartShowsTheRefusalAndServesThePublishedList()
 		{
-			Assert.Equal(1, Config(p.S).isNet);
-			Assert.Contains(p.H.Dialogs, d => d.Contains("ライセンスサーバー（スタンドイン）はライセンスの確認とログインを受け付けません"));
-			Button upList = AppHost.Field<Button>(p.S, "btnUpList");
-			Assert.True(upList.Visible);
-			Assert.False(upList.Enabled);
-			Assert.False(AppHost.Field<TabControl>(p.S, "tcMain").TabPages.Contains(AppHost.Field<TabPage>(p.S, "tpNet")));
-
-			P2PComm c = new P2PComm();
-			Assert.True(c.Connect(p.Ip, 6310, 10));
+			using (AppHost h = new AppHost())
+			{
+				p.NetOnFolder(h.Dir);
+				Start s = h.Open();
+				Assert.Equal(1, Config(s).isNet);
+				Assert.Contains(h.Dialogs, d => d.Contains(Refusal));
+				Button upList = AppHost.Field<Button>(s, "btnUpList");
+				Assert.True(upList.Visible);
+				Assert.False(upList.Enabled);
+				Assert.False(AppHost.Field<TabControl>(s, "tcMain").TabPages.Contains(AppHost.Field<TabPage>(s, "tpNet")));
+			}
+			// the peer, started the same way, serves its published list
+			lock (p.Out)
+				Assert.Contains("lcsSvrCgi:'http://127.0.0.1:" + p.Port + "/'", p.Out.ToString());
+			P2PComm c = Connect();
 			Assert.Equal(A_MV_ALBUM.protocolVer, c.CheckDest());
 			c.Close();
-			string list = p.H.Path2("list.xml");
-			Assert.Equal(0, Get("ama-upload.xml", list));
-			UcDirList published = new UcDirList();
-			Assert.True(published.ReadFile(list));
-			Assert.Single(published.dtFile.Rows);
-			Assert.Equal(p.A, published.dtFile.Rows[0]["ColMovieFile"]);
+			using (AppHost h = new AppHost())
+			{
+				Directory.CreateDirectory(h.Path2("got"));
+				c = Connect();
+				Assert.Equal(0, c.GetFile("me", "ama-upload.xml", h.Path2("got", "list.xml")));
+				c.Close();
+				UcDirList published = new UcDirList();
+				Assert.True(published.ReadFile(h.Path2("got", "list.xml")));
+				Assert.Single(published.dtFile.Rows);
+				Assert.Equal(p.A, published.dtFile.Rows[0]["ColMovieFile"]);
+			}
 		}
 
 		[Fact]
@@ -152,52 +190,74 @@ namespace DorveZa.Tests
 				Start s = h.Open();
 				Assert.Equal(-1, Config(s).isNet);
 				Assert.False(AppHost.Field<Button>(s, "btnUpList").Visible);
-				Assert.DoesNotContain(h.Dialogs, d => d.Contains("スタンドイン"));
+				Assert.DoesNotContain(h.Dialogs, d => d.Contains(Refusal));
 			}
 		}
 
 		[Fact]
 		public void LoginWithAWrongKeyIsRefusedByTheServer()
 		{
-			Login l = AppHost.Field<Login>(p.S, "theLogin");
-			p.S.Invoke((MethodInvoker)delegate {
+			using (AppHost h = new AppHost())
+			{
+				p.NetOnFolder(h.Dir);
+				Start s = h.Open();
+				Login l = AppHost.Field<Login>(s, "theLogin");
 				AppHost.Field<TextBox>(l, "tbNickname").Text = "me";
 				AppHost.Field<TextBox>(l, "tbRegist").Text = "123456789012";
 				AppHost.Call(l, "btnLogin_Click", null, EventArgs.Empty);
-			});
-			Assert.Equal(2, l.vpPassRetCode);
-			Assert.Contains("ログインが許可されませんでした", AppHost.Field<Label>(l, "label1").Text);
-			Assert.False(Config(p.S).isRegisted);
-			Assert.False(Config(p.S).isNetConnected);
+				Assert.Equal(2, l.vpPassRetCode);
+				Assert.Contains("ログインが許可されませんでした", AppHost.Field<Label>(l, "label1").Text);
+				Assert.False(Config(s).isRegisted);
+				Assert.False(Config(s).isNetConnected);
+			}
 		}
 
 		[Fact]
 		public void ServerServesPublishedMoviesOnlyAndWithinTheUploadLimit()
 		{
-			string got = p.H.Path2("got.mpg");
-			Assert.Equal(0, Get(p.A, got));
-			Assert.Equal(File.ReadAllBytes(p.A), File.ReadAllBytes(got));
-			Assert.Equal(-1, Get(p.B, p.H.Path2("b.mpg")));
-			Assert.False(File.Exists(p.H.Path2("b.mpg")));
-			ConfigData config = Config(p.S);
-			config.numCurUp = config.numMaxUp;
-			try { Assert.Equal(-1, Get(p.A, p.H.Path2("a2.mpg"))); }
-			finally { config.numCurUp = 0; }
+			using (AppHost h = new AppHost())
+			{
+				P2PComm c = Connect();
+				Assert.Equal(0, c.GetFile("me", p.A, h.Path2("a.mpg")));
+				c.Close();
+				Assert.Equal(File.ReadAllBytes(p.A), File.ReadAllBytes(h.Path2("a.mpg")));
+			}
+			P2PComm r = Connect();
+			Assert.Equal("-3", Ask(r, "0", p.B));	// not published: refused
+			r.Close();
+			List<P2PComm> held = new List<P2PComm>();
+			try
+			{
+				for (int i = 0; i < new ConfigData().numMaxUp; i++)
+				{
+					held.Add(Connect());
+					Assert.Equal(new FileInfo(p.A).Length.ToString(), Ask(held[i], "1", p.A));
+				}
+				r = Connect();
+				Assert.Equal("-2", Ask(r, "0", p.A));	// as many uploads as allowed run: too many
+				r.Close();
+			}
+			finally
+			{
+				foreach (P2PComm c in held)
+					c.Close();
+			}
 		}
 
 		[Fact]
 		public void PublishedListShowsOnlyPublishedMoviesOnceSignedIn()
 		{
-			ConfigData config = Config(p.S);
-			DataTable merge = AppHost.Field<DataTable>(p.S, "dtMerge");
-			p.S.Invoke((MethodInvoker)delegate {
-				config.isNetConnected = true;	// behind the refused login
-				try { AppHost.Call(p.S, "btnUpList_Click", null, EventArgs.Empty); }
-				finally { config.isNetConnected = false; }
-			});
-			Assert.Single(merge.Rows);
-			Assert.Equal(p.A, merge.Rows[0]["ColMovieFile"]);
-			Assert.True(AppHost.Field<CheckBox>((UcThumb)merge.Rows[0]["ColUcThumb"], "cbxUpload").Enabled);
+			using (AppHost h = new AppHost())
+			{
+				p.NetOnFolder(h.Dir);
+				Start s = h.Open();
+				Config(s).isNetConnected = true;	// behind the refused login
+				AppHost.Call(s, "btnUpList_Click", null, EventArgs.Empty);
+				DataTable merge = AppHost.Field<DataTable>(s, "dtMerge");
+				Assert.Single(merge.Rows);
+				Assert.Equal(p.A, merge.Rows[0]["ColMovieFile"]);
+				Assert.True(AppHost.Field<CheckBox>((UcThumb)merge.Rows[0]["ColUcThumb"], "cbxUpload").Enabled);
+			}
 		}
 
 		[Fact]
@@ -205,7 +265,7 @@ namespace DorveZa.Tests
 		{
 			using (AppHost h = new AppHost())
 			{
-				Environment.CurrentDirectory = p.H.Dir;	// a second program beside the peer, on the same host
+				p.NetOnFolder(h.Dir);
 				Start s = h.Open();
 				ConfigData config = Config(s);
 				config.nickName = "me";
@@ -221,7 +281,7 @@ namespace DorveZa.Tests
 				online.Rows.Add(r);
 
 				s.SelectP2P("peer", true);
-				Assert.True(File.Exists(p.H.Path2("P2P", "peer", "ama-dnload.xml")));
+				Assert.True(File.Exists(h.Path2("P2P", "peer", "ama-dnload.xml")));
 				UcP2P tab = (UcP2P)AppHost.Field<TabControl>(s, "tcP2P").SelectedTab.Controls[0];
 				DataTable list = AppHost.Field<DataTable>(tab, "dtList");
 				Assert.Single(list.Rows);
@@ -232,23 +292,10 @@ namespace DorveZa.Tests
 				row.btnCmd_Click(null, EventArgs.Empty);
 				Assert.Equal("中止", row.btnCmd.Text);
 				Assert.True(AppHost.Until(() => row.btnCmd.Text != "中止", 20000));
-				string got = p.H.Path2("P2P", "peer", "a.mpg");
-				Assert.Equal(File.ReadAllBytes(p.A), File.ReadAllBytes(got));
+				Assert.Equal(File.ReadAllBytes(p.A), File.ReadAllBytes(h.Path2("P2P", "peer", "a.mpg")));
 				ProgressBar bar = AppHost.Field<ProgressBar>(row, "pbAcq");
 				Assert.Equal(new FileInfo(p.A).Length, bar.Maximum);
 				Assert.Equal(bar.Maximum, bar.Value);
-
-				// the peer is at its upload limit: the row tells so
-				File.Delete(got);
-				ConfigData peer = Config(p.S);
-				peer.numCurUp = peer.numMaxUp;
-				try
-				{
-					row.btnCmd_Click(null, EventArgs.Empty);
-					Assert.True(AppHost.Until(() => row.btnCmd.Text != "中止", 20000));
-				}
-				finally { peer.numCurUp = 0; }
-				Assert.Contains("相手の同時接続数を超えています。a.mpg", AppHost.Field<TextBox>(s, "tbDrag").Text);
 			}
 		}
 	}

@@ -1,0 +1,115 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+namespace DorveZa.Tests
+{
+	/// <summary>Job 9: playing a movie in WMCtrl / WMCtrlSep.</summary>
+	public class PlayTests
+	{
+		static string MakeMovie(string path, int sec)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			Process.Start(new ProcessStartInfo("ffmpeg", "-v quiet -y -f lavfi -i testsrc=duration=" + sec + ":size=64x48:rate=25 \"" + path + "\"") { UseShellExecute = false }).WaitForExit();
+			return path;
+		}
+
+		static Start Open(AppHost h)
+		{
+			Start s = h.Open();
+			ConfigData config = AppHost.Field<ConfigData>(s, "config");
+			config.isRegisted = true;
+			config.isSeparateWmp = false;
+			config.autoPlayNext = true;
+			return s;
+		}
+
+		static void QuickDrop(Start s, string path)
+		{
+			DragEventArgs e = new DragEventArgs(new DataObject(DataFormats.FileDrop, new string[] { path }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
+			AppHost.Call(s, "tbDrag_DragDrop", AppHost.Field<TextBox>(s, "tbQuickStart"), e);
+			AppHost.Pump(500);
+		}
+
+		[Fact]
+		public void RowPlaysToItsEndThenTheNextRowAndKeepsTheRating()
+		{
+			using (AppHost h = new AppHost())
+			{
+				string a = MakeMovie(h.Path2("mv", "a.mpg"), 2), b = MakeMovie(h.Path2("mv", "b.mpg"), 2);
+				string alb = A_MV_ALBUM.getAlbumFolder(a);
+				Directory.CreateDirectory(alb);
+				foreach (string m in new string[] { a, b }) {
+					FileEval fe = new FileEval();
+					fe.movieFile = m;
+					fe.movieFileSec = 2;
+					FileEval.WriteFileEval(Path.Combine(alb, Path.GetFileNameWithoutExtension(m) + ".xml"), fe);
+				}
+				Start s = Open(h);
+				AppHost.Field<ComboBox>(s, "cbSort").SelectedIndex = 1;
+				AppHost.Field<DataGrid>(s, "dgLocalFolder").Select(0);
+				s.showMergeList();
+				Panel pnl = AppHost.Field<Panel>(s, "pnlMerge");
+				UcThumb row = (UcThumb)pnl.Controls[0];
+				if (row.fe.movieFile != a) row = (UcThumb)pnl.Controls[1];
+
+				row.playMovie();
+				WMCtrl wm = s.WMCtrlObj();
+				Assert.True(wm.Visible);
+				Assert.Equal(a, AppHost.Field<string>(wm, "file"));
+				Assert.True(AppHost.Until(delegate { return AppHost.Field<string>(wm, "file") == b; }, 6000));
+
+				AppHost.Field<ListBox>(wm, "lbLevel").SelectedIndex = 4;
+				AppHost.Field<TextBox>(wm, "tbComment").Text = "seen";
+				wm.Close();
+				FileEval fb = FileEval.ReadFileEval(Path.Combine(alb, "b.xml"));
+				Assert.Equal(4, fb.level);
+				Assert.Equal("seen", fb.comment);
+				Assert.Equal(-1, FileEval.ReadFileEval(Path.Combine(alb, "a.xml")).level);
+			}
+		}
+
+		[Fact]
+		public void QuickStartOpensTheSeparatePlayerAtItsPlaceAndRefusesANonMovie()
+		{
+			using (AppHost h = new AppHost())
+			{
+				string a = MakeMovie(h.Path2("mv", "a.mpg"), 6);
+				string bad = h.Path2("mv", "bad.mpg");
+				File.WriteAllText(bad, "not a movie");
+				Start s = Open(h);
+				ConfigData config = AppHost.Field<ConfigData>(s, "config");
+				config.isSeparateWmp = true;
+				config.WMCtrlSepX = 50;
+				config.WMCtrlSepY = 60;
+				config.WMCtrlX = 5;
+
+				QuickDrop(s, a);
+				WMCtrlSep wm = s.WMCtrlSepObj();
+				Assert.True(wm != null && wm.Visible);
+				Assert.Null(s.WMCtrlObj());
+				Assert.Equal(new Point(50, 60), wm.Location);
+				Assert.Equal(5, AppHost.Field<TrackBar>(wm, "tbPos").Maximum);	// the player's length
+
+				AxMediaPlayer.AxMediaPlayer mp = AppHost.Field<AxMediaPlayer.AxMediaPlayer>(wm, "axMediaPlayer1");
+				Assert.True(AppHost.Until(delegate { return mp.CurrentPosition >= 1; }, 3000));
+				AppHost.Call(wm, "btnPause_Click", null, EventArgs.Empty);
+				double paused = mp.CurrentPosition;
+				AppHost.Pump(1200);
+				Assert.Equal(paused, mp.CurrentPosition);
+				AppHost.Call(wm, "tbPos_MouseWheel", null, new MouseEventArgs(MouseButtons.None, 0, 0, 0, -240));
+				Assert.Equal((int)paused + 2, (int)mp.CurrentPosition);
+
+				wm.Left = 70;
+				QuickDrop(s, bad);
+				Assert.Contains(h.Dialogs, d => d.Contains("bad.mpg"));
+				Assert.True(wm.IsDisposed);
+				Assert.Equal(70, config.WMCtrlSepX);
+				Assert.Equal(5, config.WMCtrlX);
+			}
+		}
+	}
+}
