@@ -52,7 +52,8 @@ namespace DorveZa.Tests
 			{
 				if (f == Start || !f.Modal)
 					continue;
-				Dialogs.Add(f.Text + "|" + Texts(f));
+				FieldInfo msg = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance); // Mono's MessageBox draws its text
+				Dialogs.Add(f.Text + "|" + (msg != null ? msg.GetValue(f) + "|" : "") + Texts(f));
 				f.DialogResult = Answer;
 				f.Close();
 			}

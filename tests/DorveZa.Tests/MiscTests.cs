@@ -101,18 +101,17 @@ namespace DorveZa.Tests
 		{
 			using (AppHost h = new AppHost())
 			{
+				Directory.CreateDirectory(h.Path2("ALBUM-other"));
 				Start s = h.Open();
 				string limit = RM.l.GetString("MSG_FUNC_LIMIT");
 				h.Dialogs.Clear();
 				F<Button>(s, "btnAlbum").PerformClick();
 				AppHost.Call(s, "cbAlbum_MouseDown", null, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
 				AppHost.Pump(500);
-				Console.WriteLine("DLG:" + string.Join("\n", h.Dialogs));
 				Assert.Equal(2, h.Dialogs.FindAll(d => d.Contains(limit)).Count);
 				Assert.False(h.Dialogs.Exists(d => d.StartsWith(RM.l.GetString("AA_FORM_TEXT"))));
 
 				F<ConfigData>(s, "config").isRegisted = true; // behind the licence check
-				Directory.CreateDirectory(h.Path2("ALBUM-other"));
 				Answer<AddAlbum>(h, F<Button>(s, "btnAlbum").PerformClick, a => {
 					F<TextBox>(a, "tbNewTitle").Text = "trip";
 					F<Button>(a, "btnUpdate").PerformClick();
@@ -153,6 +152,7 @@ namespace DorveZa.Tests
 				File.WriteAllText(Path.Combine(c1, "size.bin"), "12345");
 				File.WriteAllText(Path.Combine(c2, "size.bin"), "123456");
 				File.WriteAllText(Path.Combine(c1, "only1.bin"), "x");
+				F<TabControl>(s, "tcMain").SelectedTab = F<TabPage>(s, "tpConfig");
 				TextBox tb1 = F<TextBox>(s, "tbComp1"), tb2 = F<TextBox>(s, "tbComp2");
 				foreach (object[] drop in new object[][] { new object[] { tb1, c1 }, new object[] { tb2, c2 }, new object[] { tb2, Path.Combine(c1, "only1.bin") } })
 				{
@@ -209,6 +209,7 @@ namespace DorveZa.Tests
 			{
 				Directory.CreateDirectory(h.Path2("ALBUM-two"));
 				Start s = h.Open();
+				F<TabControl>(s, "tcMain").SelectedTab = F<TabPage>(s, "tpConfig");
 				F<NumericUpDown>(s, "nudNList").Value = 7;
 				F<TextBox>(s, "tbFrom3").Text = "/media/a/";
 				F<TextBox>(s, "tbTo3").Text = "/media/b/";
@@ -224,6 +225,12 @@ namespace DorveZa.Tests
 				Assert.Equal("ALBUM-two", F<ComboBox>(s, "cbAlbum").Text);
 				Assert.Equal("ALBUM-two", A_MV_ALBUM.albumFolder);
 				Assert.Equal(new Point(40, 30), s.Location);
+				s.Close();
+
+				Directory.Delete(h.Path2("ALBUM-two")); // removed by hand, as AddAlbum tells
+				s = h.Open();
+				Assert.Equal("ALBUM-001", A_MV_ALBUM.albumFolder);
+				Assert.Equal("ALBUM-001", F<ComboBox>(s, "cbAlbum").Text);
 				s.Close();
 				File.Delete(s.getSettingPath()); // back to the program's defaults
 			}

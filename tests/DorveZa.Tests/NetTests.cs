@@ -4,9 +4,7 @@ using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Runtime.CompilerServices;
-using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
@@ -16,17 +14,23 @@ namespace DorveZa.Tests
 {
 	/// <summary>
 	/// The peer of NetTests: the licence server stand-in (stubs/LicenseServer.py) on a free port, and
-	/// the program started by mono, as a user starts it, in a folder with amasvrcgi.xml made as the
-	/// README says. Its album publishes a.mpg and not b.mpg; its P2P server listens on port 6310.
+	/// the program started in a folder with amasvrcgi.xml made as the README says, as Main runs it but
+	/// in an application domain of its own (its own Windows Forms, like another program; Mono's Windows
+	/// Forms cannot run two UI threads on one X connection). Its album publishes a.mpg and not b.mpg;
+	/// its P2P server listens on port 6310 for the rest of the process, so there is one such peer.
 	/// </summary>
-	public class NetPeer : IDisposable
+	public class NetPeer : MarshalByRefObject, IDisposable
 	{
 		public string Dir, A, B, Port, Ip;
-		public StringBuilder Out = new StringBuilder();
-		Process lcs, peer;
+		public NetPeer Program;
+		Process lcs;
+		AppHost h;
+		Start s;
 
 		public NetPeer()
 		{
+			if (AppDomain.CurrentDomain.FriendlyName == "peer")
+				return;
 			Dir = Path.Combine(Path.GetTempPath(), "dz-peer-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(Dir, "mv"));
 			A = Path.Combine(Dir, "mv", "a.mpg");
@@ -37,24 +41,38 @@ namespace DorveZa.Tests
 			Port = new Uri(lcs.StandardOutput.ReadLine()).Port.ToString();
 			NetOnFolder(Dir);
 			FreshSettings();
-
-			ProcessStartInfo psi = new ProcessStartInfo("mono", typeof(Start).Assembly.Location);
-			psi.UseShellExecute = false;
-			psi.RedirectStandardOutput = true;
-			psi.RedirectStandardError = true;
-			psi.WorkingDirectory = Dir;
-			peer = Process.Start(psi);
-			peer.OutputDataReceived += delegate (object o, DataReceivedEventArgs e) { lock (Out) Out.AppendLine(e.Data); };
-			peer.ErrorDataReceived += delegate (object o, DataReceivedEventArgs e) { lock (Out) Out.AppendLine(e.Data); };
-			peer.BeginOutputReadLine();
-			peer.BeginErrorReadLine();
+			AppDomain peer = AppDomain.CreateDomain("peer", null, AppDomain.CurrentDomain.SetupInformation);
+			Program = (NetPeer)peer.CreateInstanceAndUnwrap(typeof(NetPeer).Assembly.FullName, typeof(NetPeer).FullName);
+			Program.Run(Dir);
 			Ip = Dns.Resolve(Dns.GetHostName()).AddressList[0].ToString();
-			for (DateTime end = DateTime.Now.AddSeconds(60); DateTime.Now < end; Thread.Sleep(200))
-			{
-				try { new TcpClient(Ip, 6310).Close(); return; }
-				catch (SocketException) { }
-			}
 		}
+
+		/// <summary>In the peer's domain: starts the program in dir on a UI thread of its own.</summary>
+		public void Run(string dir)
+		{
+			string err = null;
+			ManualResetEvent up = new ManualResetEvent(false);
+			Thread ui = new Thread(delegate () {
+				try
+				{
+					h = new AppHost();
+					Environment.CurrentDirectory = dir;
+					s = h.Open();
+				}
+				catch (Exception e) { err = e.ToString(); }
+				up.Set();
+				Application.Run();
+			});
+			ui.SetApartmentState(ApartmentState.STA);
+			ui.IsBackground = true;
+			ui.Start();
+			up.WaitOne();
+			Assert.Null(err);
+		}
+
+		public int IsNet { get { return AppHost.Field<ConfigData>(s, "config").isNet; } }
+		public string LcsSvrCgi { get { return AppHost.Field<ConfigData>(s, "config").lcsSvrCgi; } }
+		public string Dialogs { get { return string.Join("\n", h.Dialogs); } }
 
 		/// <summary>The settings of a first start (the file is shared by every run on the machine).</summary>
 		public static void FreshSettings()
@@ -108,8 +126,8 @@ namespace DorveZa.Tests
 
 		public void Dispose()
 		{
-			peer.Kill();
-			File.WriteAllText("/tmp/net-peer-out.txt", Out.ToString());
+			if (lcs == null)
+				return;
 			lcs.Kill();
 			try { Directory.Delete(Dir, true); } catch { }
 		}
@@ -164,22 +182,21 @@ namespace DorveZa.Tests
 				Assert.False(AppHost.Field<TabControl>(s, "tcMain").TabPages.Contains(AppHost.Field<TabPage>(s, "tpNet")));
 			}
 			// the peer, started the same way, serves its published list
-			lock (p.Out)
-				Assert.Contains("lcsSvrCgi:'http://127.0.0.1:" + p.Port + "/'", p.Out.ToString());
+			Environment.CurrentDirectory = p.Dir;
+			Assert.Equal(1, p.Program.IsNet);
+			Assert.Equal("http://127.0.0.1:" + p.Port + "/", p.Program.LcsSvrCgi);
+			Assert.Contains(Refusal, p.Program.Dialogs);
 			P2PComm c = Connect();
 			Assert.Equal(A_MV_ALBUM.protocolVer, c.CheckDest());
 			c.Close();
-			using (AppHost h = new AppHost())
-			{
-				Directory.CreateDirectory(h.Path2("got"));
-				c = Connect();
-				Assert.Equal(0, c.GetFile("me", "ama-upload.xml", h.Path2("got", "list.xml")));
-				c.Close();
-				UcDirList published = new UcDirList();
-				Assert.True(published.ReadFile(h.Path2("got", "list.xml")));
-				Assert.Single(published.dtFile.Rows);
-				Assert.Equal(p.A, published.dtFile.Rows[0]["ColMovieFile"]);
-			}
+			Directory.CreateDirectory(Path.Combine(p.Dir, "got"));
+			c = Connect();
+			Assert.Equal(0, c.GetFile("me", "ama-upload.xml", Path.Combine(p.Dir, "got", "list.xml")));
+			c.Close();
+			UcDirList published = new UcDirList();
+			Assert.True(published.ReadFile(Path.Combine(p.Dir, "got", "list.xml")));
+			Assert.Single(published.dtFile.Rows);
+			Assert.Equal(p.A, published.dtFile.Rows[0]["ColMovieFile"]);
 		}
 
 		[Fact]
@@ -215,14 +232,12 @@ namespace DorveZa.Tests
 		[Fact]
 		public void ServerServesPublishedMoviesOnlyAndWithinTheUploadLimit()
 		{
-			using (AppHost h = new AppHost())
-			{
-				P2PComm c = Connect();
-				Assert.Equal(0, c.GetFile("me", p.A, h.Path2("a.mpg")));
-				c.Close();
-				Assert.Equal(File.ReadAllBytes(p.A), File.ReadAllBytes(h.Path2("a.mpg")));
-			}
+			Environment.CurrentDirectory = p.Dir;
 			P2PComm r = Connect();
+			Assert.Equal(0, r.GetFile("me", p.A, Path.Combine(p.Dir, "a2.mpg")));
+			r.Close();
+			Assert.Equal(File.ReadAllBytes(p.A), File.ReadAllBytes(Path.Combine(p.Dir, "a2.mpg")));
+			r = Connect();
 			Assert.Equal("-3", Ask(r, "0", p.B));	// not published: refused
 			r.Close();
 			List<P2PComm> held = new List<P2PComm>();
@@ -239,8 +254,8 @@ namespace DorveZa.Tests
 			}
 			finally
 			{
-				foreach (P2PComm c in held)
-					c.Close();
+				foreach (P2PComm h in held)
+					h.Close();
 			}
 		}
 
@@ -265,7 +280,7 @@ namespace DorveZa.Tests
 		{
 			using (AppHost h = new AppHost())
 			{
-				p.NetOnFolder(h.Dir);
+				Environment.CurrentDirectory = p.Dir;	// a second program beside the peer, in its folder
 				Start s = h.Open();
 				ConfigData config = Config(s);
 				config.nickName = "me";
@@ -281,7 +296,7 @@ namespace DorveZa.Tests
 				online.Rows.Add(r);
 
 				s.SelectP2P("peer", true);
-				Assert.True(File.Exists(h.Path2("P2P", "peer", "ama-dnload.xml")));
+				Assert.True(File.Exists(Path.Combine(p.Dir, "P2P", "peer", "ama-dnload.xml")));
 				UcP2P tab = (UcP2P)AppHost.Field<TabControl>(s, "tcP2P").SelectedTab.Controls[0];
 				DataTable list = AppHost.Field<DataTable>(tab, "dtList");
 				Assert.Single(list.Rows);
@@ -292,7 +307,7 @@ namespace DorveZa.Tests
 				row.btnCmd_Click(null, EventArgs.Empty);
 				Assert.Equal("中止", row.btnCmd.Text);
 				Assert.True(AppHost.Until(() => row.btnCmd.Text != "中止", 20000));
-				Assert.Equal(File.ReadAllBytes(p.A), File.ReadAllBytes(h.Path2("P2P", "peer", "a.mpg")));
+				Assert.Equal(File.ReadAllBytes(p.A), File.ReadAllBytes(Path.Combine(p.Dir, "P2P", "peer", "a.mpg")));
 				ProgressBar bar = AppHost.Field<ProgressBar>(row, "pbAcq");
 				Assert.Equal(new FileInfo(p.A).Length, bar.Maximum);
 				Assert.Equal(bar.Maximum, bar.Value);

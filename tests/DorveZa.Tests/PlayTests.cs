@@ -17,6 +17,18 @@ namespace DorveZa.Tests
 			return path;
 		}
 
+		// WMCtrl's private members (reflection on WMCtrlSep does not see them)
+		const System.Reflection.BindingFlags Priv = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+		static T F<T>(WMCtrl w, string name)
+		{
+			return (T)typeof(WMCtrl).GetField(name, Priv).GetValue(w);
+		}
+
+		static void Call(WMCtrl w, string name, EventArgs e)
+		{
+			typeof(WMCtrl).GetMethod(name, Priv).Invoke(w, new object[] { null, e });
+		}
+
 		static Start Open(AppHost h)
 		{
 			Start s = h.Open();
@@ -59,11 +71,11 @@ namespace DorveZa.Tests
 				row.playMovie();
 				WMCtrl wm = s.WMCtrlObj();
 				Assert.True(wm.Visible);
-				Assert.Equal(a, AppHost.Field<string>(wm, "file"));
-				Assert.True(AppHost.Until(delegate { return AppHost.Field<string>(wm, "file") == b; }, 6000));
+				Assert.Equal(a, F<string>(wm, "file"));
+				Assert.True(AppHost.Until(delegate { return F<string>(wm, "file") == b; }, 6000));
 
-				AppHost.Field<ListBox>(wm, "lbLevel").SelectedIndex = 4;
-				AppHost.Field<TextBox>(wm, "tbComment").Text = "seen";
+				F<ListBox>(wm, "lbLevel").SelectedIndex = 4;
+				F<TextBox>(wm, "tbComment").Text = "seen";
 				wm.Close();
 				FileEval fb = FileEval.ReadFileEval(Path.Combine(alb, "b.xml"));
 				Assert.Equal(4, fb.level);
@@ -92,20 +104,21 @@ namespace DorveZa.Tests
 				Assert.True(wm != null && wm.Visible);
 				Assert.Null(s.WMCtrlObj());
 				Assert.Equal(new Point(50, 60), wm.Location);
-				Assert.Equal(5, AppHost.Field<TrackBar>(wm, "tbPos").Maximum);	// the player's length
+				Assert.Equal(5, F<TrackBar>(wm, "tbPos").Maximum);	// the player's length
 
-				AxMediaPlayer.AxMediaPlayer mp = AppHost.Field<AxMediaPlayer.AxMediaPlayer>(wm, "axMediaPlayer1");
+				AxMediaPlayer.AxMediaPlayer mp = F<AxMediaPlayer.AxMediaPlayer>(wm, "axMediaPlayer1");
 				Assert.True(AppHost.Until(delegate { return mp.CurrentPosition >= 1; }, 3000));
-				AppHost.Call(wm, "btnPause_Click", null, EventArgs.Empty);
+				Call(wm, "btnPause_Click", EventArgs.Empty);
 				double paused = mp.CurrentPosition;
 				AppHost.Pump(1200);
 				Assert.Equal(paused, mp.CurrentPosition);
-				AppHost.Call(wm, "tbPos_MouseWheel", null, new MouseEventArgs(MouseButtons.None, 0, 0, 0, -240));
+				Call(wm, "tbPos_MouseWheel", new MouseEventArgs(MouseButtons.None, 0, 0, 0, -240));
 				Assert.Equal((int)paused + 2, (int)mp.CurrentPosition);
 
 				wm.Left = 70;
 				QuickDrop(s, bad);
-				Assert.Contains(h.Dialogs, d => d.Contains("bad.mpg"));
+				Assert.Contains("動画ファイルを開けません：bad.mpg", AppHost.Field<TextBox>(s, "tbDrag").Text);
+				Assert.Contains(h.Dialogs, d => d.StartsWith(RM.l.GetString("MSGBOX_TITLEBAR_ERR") + "|"));
 				Assert.True(wm.IsDisposed);
 				Assert.Equal(70, config.WMCtrlSepX);
 				Assert.Equal(5, config.WMCtrlX);
