@@ -252,7 +252,6 @@ namespace DorveZa
 			// 
 			// WMCtrl
 			// 
-			this.AutoScaleBaseSize = new System.Drawing.Size(5, 12);
 			this.ClientSize = new System.Drawing.Size(720, 597);
 			this.Controls.Add(this.tbComment);
 			this.Controls.Add(this.lbLevel);

@@ -107,7 +107,6 @@ namespace DorveZa.Tests
 				h.Dialogs.Clear();
 				F<Button>(s, "btnAlbum").PerformClick();
 				AppHost.Call(s, "cbAlbum_MouseDown", null, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
-				AppHost.Pump(500);
 				Assert.Equal(2, h.Dialogs.FindAll(d => d.Contains(limit)).Count);
 				Assert.False(h.Dialogs.Exists(d => d.StartsWith(RM.l.GetString("AA_FORM_TEXT"))));
 

@@ -19,18 +19,14 @@ namespace DorveZa.Tests
 	/// Forms cannot run two UI threads on one X connection). Its album publishes a.mpg and not b.mpg;
 	/// its P2P server listens on port 6310 for the rest of the process, so there is one such peer.
 	/// </summary>
-	public class NetPeer : MarshalByRefObject, IDisposable
+	public class NetPeer : IDisposable
 	{
 		public string Dir, A, B, Port, Ip;
-		public NetPeer Program;
+		public Program Peer;
 		Process lcs;
-		AppHost h;
-		Start s;
 
 		public NetPeer()
 		{
-			if (AppDomain.CurrentDomain.FriendlyName == "peer")
-				return;
 			Dir = Path.Combine(Path.GetTempPath(), "dz-peer-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(Dir, "mv"));
 			A = Path.Combine(Dir, "mv", "a.mpg");
@@ -41,38 +37,54 @@ namespace DorveZa.Tests
 			Port = new Uri(lcs.StandardOutput.ReadLine()).Port.ToString();
 			NetOnFolder(Dir);
 			FreshSettings();
-			AppDomain peer = AppDomain.CreateDomain("peer", null, AppDomain.CurrentDomain.SetupInformation);
-			Program = (NetPeer)peer.CreateInstanceAndUnwrap(typeof(NetPeer).Assembly.FullName, typeof(NetPeer).FullName);
-			Program.Run(Dir);
+			AppDomain domain = AppDomain.CreateDomain("peer", null, AppDomain.CurrentDomain.SetupInformation);
+			Peer = (Program)domain.CreateInstanceAndUnwrap(typeof(Program).Assembly.FullName, typeof(Program).FullName);
+			Peer.Run(Dir);
 			Ip = Dns.Resolve(Dns.GetHostName()).AddressList[0].ToString();
 		}
 
-		/// <summary>In the peer's domain: starts the program in dir on a UI thread of its own.</summary>
-		public void Run(string dir)
+		/// <summary>The peer program, in its own domain, on a UI thread of its own.</summary>
+		public class Program : MarshalByRefObject
 		{
-			string err = null;
-			ManualResetEvent up = new ManualResetEvent(false);
-			Thread ui = new Thread(delegate () {
-				try
-				{
-					h = new AppHost();
-					Environment.CurrentDirectory = dir;
-					s = h.Open();
-				}
-				catch (Exception e) { err = e.ToString(); }
-				up.Set();
-				Application.Run();
-			});
-			ui.SetApartmentState(ApartmentState.STA);
-			ui.IsBackground = true;
-			ui.Start();
-			up.WaitOne();
-			Assert.Null(err);
-		}
+			AppHost h;
+			Start s;
 
-		public int IsNet { get { return AppHost.Field<ConfigData>(s, "config").isNet; } }
-		public string LcsSvrCgi { get { return AppHost.Field<ConfigData>(s, "config").lcsSvrCgi; } }
-		public string Dialogs { get { return string.Join("\n", h.Dialogs); } }
+			public void Run(string dir)
+			{
+				string err = null;
+				ManualResetEvent up = new ManualResetEvent(false);
+				Thread ui = new Thread(delegate () {
+					try
+					{
+						h = new AppHost();
+						Environment.CurrentDirectory = dir;
+						s = h.Open();
+					}
+					catch (Exception e) { err = e.ToString(); }
+					up.Set();
+					Application.Run();
+				});
+				ui.SetApartmentState(ApartmentState.STA);
+				ui.IsBackground = true;
+				ui.Start();
+				up.WaitOne();
+				Assert.Null(err);
+			}
+
+			public void Stop()
+			{
+				s.Invoke((MethodInvoker)delegate { h.Dispose(); Application.ExitThread(); });
+			}
+
+			public int IsNet { get { return AppHost.Field<ConfigData>(s, "config").isNet; } }
+			public string LcsSvrCgi { get { return AppHost.Field<ConfigData>(s, "config").lcsSvrCgi; } }
+			public string Dialogs { get { return string.Join("\n", h.Dialogs); } }
+
+			public override object InitializeLifetimeService()
+			{
+				return null;
+			}
+		}
 
 		/// <summary>The settings of a first start (the file is shared by every run on the machine).</summary>
 		public static void FreshSettings()
@@ -126,8 +138,7 @@ namespace DorveZa.Tests
 
 		public void Dispose()
 		{
-			if (lcs == null)
-				return;
+			Peer.Stop();
 			lcs.Kill();
 			try { Directory.Delete(Dir, true); } catch { }
 		}
@@ -183,9 +194,9 @@ namespace DorveZa.Tests
 			}
 			// the peer, started the same way, serves its published list
 			Environment.CurrentDirectory = p.Dir;
-			Assert.Equal(1, p.Program.IsNet);
-			Assert.Equal("http://127.0.0.1:" + p.Port + "/", p.Program.LcsSvrCgi);
-			Assert.Contains(Refusal, p.Program.Dialogs);
+			Assert.Equal(1, p.Peer.IsNet);
+			Assert.Equal("http://127.0.0.1:" + p.Port + "/", p.Peer.LcsSvrCgi);
+			Assert.Contains(Refusal, p.Peer.Dialogs);
 			P2PComm c = Connect();
 			Assert.Equal(A_MV_ALBUM.protocolVer, c.CheckDest());
 			c.Close();
@@ -222,6 +233,7 @@ namespace DorveZa.Tests
 				AppHost.Field<TextBox>(l, "tbNickname").Text = "me";
 				AppHost.Field<TextBox>(l, "tbRegist").Text = "123456789012";
 				AppHost.Call(l, "btnLogin_Click", null, EventArgs.Empty);
+				Assert.Contains(h.Dialogs, d => d.Contains(RM.l.GetString("LOGIN_LICENSE_NOTPASS_MSG")));
 				Assert.Equal(2, l.vpPassRetCode);
 				Assert.Contains("ログインが許可されませんでした", AppHost.Field<Label>(l, "label1").Text);
 				Assert.False(Config(s).isRegisted);
@@ -266,9 +278,17 @@ namespace DorveZa.Tests
 			{
 				p.NetOnFolder(h.Dir);
 				Start s = h.Open();
+				DataTable merge = AppHost.Field<DataTable>(s, "dtMerge");
+				AppHost.Field<DataGrid>(s, "dgLocalFolder").Select(0);
+				s.showMergeList();
+				Assert.Equal(2, merge.Rows.Count);
+				foreach (DataRow r in merge.Rows)	// not signed in: the upload check boxes are shown, disabled
+				{
+					CheckBox upload = AppHost.Field<CheckBox>((UcThumb)r["ColUcThumb"], "cbxUpload");
+					Assert.True(upload.Visible && !upload.Enabled);
+				}
 				Config(s).isNetConnected = true;	// behind the refused login
 				AppHost.Call(s, "btnUpList_Click", null, EventArgs.Empty);
-				DataTable merge = AppHost.Field<DataTable>(s, "dtMerge");
 				Assert.Single(merge.Rows);
 				Assert.Equal(p.A, merge.Rows[0]["ColMovieFile"]);
 				Assert.True(AppHost.Field<CheckBox>((UcThumb)merge.Rows[0]["ColUcThumb"], "cbxUpload").Enabled);
