@@ -40,6 +40,7 @@ namespace DorveZa
 		// 呼び出し元の行のキャプチャ画像とその秒数。再生が最後に通過したものに印を付ける
 		public PictureBox[] clientPbx        = null;
 		public int[]    secArry              = null;
+		private PictureBox markedPbx         = null;
 
 		#region 自動生成
 
@@ -448,17 +449,18 @@ namespace DorveZa
 				return sec;
 		}
 
-		// 再生が最後に通過したキャプチャ画像に印を付ける (sec -1 で全部外す)
+		// 再生が最後に通過したキャプチャ画像に印を付ける (前の印は外す。sec -1 で印なし)
 		private void markCapture(int sec)
 		{
-			if (clientPbx == null || secArry == null)
-				return;
-			int last = -1;
-			for (int i = 0; i < secArry.Length; i++)
-				if (secArry[i] <= sec) last = i;
-			for (int i = 0; i < clientPbx.Length; i++)
-				if (clientPbx[i] != null && !clientPbx[i].IsDisposed)
-					clientPbx[i].BorderStyle = (i == last) ? BorderStyle.FixedSingle : BorderStyle.Fixed3D;
+			PictureBox pb = null;
+			if (clientPbx != null && secArry != null)
+				for (int i = 0; i < clientPbx.Length && i < secArry.Length; i++)
+					if (secArry[i] <= sec) pb = clientPbx[i];
+			if (markedPbx != null && markedPbx != pb && !markedPbx.IsDisposed)
+				markedPbx.BorderStyle = BorderStyle.Fixed3D;
+			if (pb != null && !pb.IsDisposed)
+				pb.BorderStyle = BorderStyle.FixedSingle;
+			markedPbx = pb;
 		}
 
 		private void tbPos_MouseWheel(object sender, MouseEventArgs e)

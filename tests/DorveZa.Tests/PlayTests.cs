@@ -58,6 +58,11 @@ namespace DorveZa.Tests
 					FileEval fe = new FileEval();
 					fe.movieFile = m;
 					fe.movieFileSec = 2;
+					fe.nImgs = 2;
+					fe.img[1].sec = 1;
+					for (int i = 0; i < 2; i++)
+						using (Bitmap bmp = new Bitmap(16, 12))
+							bmp.Save(Path.Combine(alb, Path.GetFileNameWithoutExtension(m) + "0" + i + ".jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);
 					FileEval.WriteFileEval(Path.Combine(alb, Path.GetFileNameWithoutExtension(m) + ".xml"), fe);
 				}
 				Start s = Open(h);
@@ -72,7 +77,12 @@ namespace DorveZa.Tests
 				WMCtrl wm = s.WMCtrlObj();
 				Assert.True(wm.Visible);
 				Assert.Equal(a, F<string>(wm, "file"));
+				// the row's capture that playback passed is marked, then unmarked when the next movie plays
+				PictureBox[] caps = AppHost.Field<PictureBox[]>(row, "pbxs");
+				Assert.True(AppHost.Until(delegate { return caps[1].BorderStyle == BorderStyle.FixedSingle; }, 3000));
+				Assert.Equal(BorderStyle.Fixed3D, caps[0].BorderStyle);
 				Assert.True(AppHost.Until(delegate { return F<string>(wm, "file") == b; }, 6000));
+				Assert.True(AppHost.Until(delegate { return caps[1].BorderStyle == BorderStyle.Fixed3D; }, 1500));
 
 				F<ListBox>(wm, "lbLevel").SelectedIndex = 4;
 				F<TextBox>(wm, "tbComment").Text = "seen";
