@@ -96,6 +96,24 @@ namespace DorveZa.Tests
 			return cond();
 		}
 
+		/// <summary>Makes a movie of sec seconds with ffmpeg (its folder too); returns its path.</summary>
+		public static string MakeMovie(string path, int sec)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			System.Diagnostics.ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo("ffmpeg", "-v error -y -f lavfi -i testsrc=duration=" + sec + ":size=160x120:rate=25 \"" + path + "\"");
+			psi.UseShellExecute = false;
+			System.Diagnostics.Process.Start(psi).WaitForExit();
+			return path;
+		}
+
+		/// <summary>Drops path on the main window's box (tbDrag or tbQuickStart) through its drop handler.</summary>
+		public static void Drop(Start s, string box, string path)
+		{
+			DragEventArgs e = new DragEventArgs(new DataObject(DataFormats.FileDrop, new string[] { path }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
+			Call(s, "tbDrag_DragDrop", Field<TextBox>(s, box), e);
+			Pump(300);
+		}
+
 		public static object Call(object o, string name, params object[] args)
 		{
 			Type t = o as Type ?? o.GetType();

@@ -24,12 +24,6 @@ namespace DorveZa.Tests
 			return dir;
 		}
 
-		static void Drop(Start s, string path)
-		{
-			DragEventArgs e = new DragEventArgs(new DataObject(DataFormats.FileDrop, new string[] { path }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
-			AppHost.Call(s, "tbDrag_DragDrop", AppHost.Field<TextBox>(s, "tbDrag"), e);
-			AppHost.Pump(300);
-		}
 
 		static string[] TitleXmls(AppHost h)
 		{
@@ -46,7 +40,7 @@ namespace DorveZa.Tests
 			{
 				string dvd = MakeDvd(h, 4, 8);
 				Start s = h.Open();
-				Drop(s, dvd);
+				AppHost.Drop(s, "tbDrag", dvd);
 
 				string[] xmls = TitleXmls(h);
 				Assert.Equal(2, xmls.Length);
@@ -60,7 +54,7 @@ namespace DorveZa.Tests
 				// Dropped again: the entries are already registered and are not written over.
 				t1.level = 3;
 				FileEval.WriteFileEval(xmls[0], t1);
-				Drop(s, dvd);
+				AppHost.Drop(s, "tbDrag", dvd);
 				Assert.Equal(xmls, TitleXmls(h));
 				Assert.Equal(3, FileEval.ReadFileEval(xmls[0]).level);
 			}
@@ -73,7 +67,7 @@ namespace DorveZa.Tests
 			{
 				string dvd = MakeDvd(h, 4, 8);
 				Start s = h.Open();
-				Drop(s, dvd);
+				AppHost.Drop(s, "tbDrag", dvd);
 				string xml = TitleXmls(h)[1];
 				FileEval fe = FileEval.ReadFileEval(xml);
 

@@ -10,12 +10,6 @@ namespace DorveZa.Tests
 	/// <summary>Job 9: playing a movie in WMCtrl / WMCtrlSep.</summary>
 	public class PlayTests
 	{
-		static string MakeMovie(string path, int sec)
-		{
-			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			Process.Start(new ProcessStartInfo("ffmpeg", "-v quiet -y -f lavfi -i testsrc=duration=" + sec + ":size=64x48:rate=25 \"" + path + "\"") { UseShellExecute = false }).WaitForExit();
-			return path;
-		}
 
 		// WMCtrl's private members (reflection on WMCtrlSep does not see them)
 		const System.Reflection.BindingFlags Priv = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
@@ -39,19 +33,13 @@ namespace DorveZa.Tests
 			return s;
 		}
 
-		static void QuickDrop(Start s, string path)
-		{
-			DragEventArgs e = new DragEventArgs(new DataObject(DataFormats.FileDrop, new string[] { path }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
-			AppHost.Call(s, "tbDrag_DragDrop", AppHost.Field<TextBox>(s, "tbQuickStart"), e);
-			AppHost.Pump(500);
-		}
 
 		[Fact]
 		public void RowPlaysToItsEndThenTheNextRowAndKeepsTheRating()
 		{
 			using (AppHost h = new AppHost())
 			{
-				string a = MakeMovie(h.Path2("mv", "a.mpg"), 2), b = MakeMovie(h.Path2("mv", "b.mpg"), 2);
+				string a = AppHost.MakeMovie(h.Path2("mv", "a.mpg"), 2), b = AppHost.MakeMovie(h.Path2("mv", "b.mpg"), 2);
 				string alb = A_MV_ALBUM.getAlbumFolder(a);
 				Directory.CreateDirectory(alb);
 				foreach (string m in new string[] { a, b }) {
@@ -99,7 +87,7 @@ namespace DorveZa.Tests
 		{
 			using (AppHost h = new AppHost())
 			{
-				string a = MakeMovie(h.Path2("mv", "a.mpg"), 6);
+				string a = AppHost.MakeMovie(h.Path2("mv", "a.mpg"), 6);
 				string bad = h.Path2("mv", "bad.mpg");
 				File.WriteAllText(bad, "not a movie");
 				Start s = Open(h);
@@ -109,7 +97,7 @@ namespace DorveZa.Tests
 				config.WMCtrlSepY = 60;
 				config.WMCtrlX = 5;
 
-				QuickDrop(s, a);
+				AppHost.Drop(s, "tbQuickStart", a);
 				WMCtrlSep wm = s.WMCtrlSepObj();
 				Assert.True(wm != null && wm.Visible);
 				Assert.Null(s.WMCtrlObj());
@@ -126,7 +114,7 @@ namespace DorveZa.Tests
 				Assert.Equal((int)paused + 2, (int)mp.CurrentPosition);
 
 				wm.Left = 70;
-				QuickDrop(s, bad);
+				AppHost.Drop(s, "tbQuickStart", bad);
 				Assert.Contains("動画ファイルを開けません：bad.mpg", AppHost.Field<TextBox>(s, "tbDrag").Text);
 				Assert.Contains(h.Dialogs, d => d.StartsWith(RM.l.GetString("MSGBOX_TITLEBAR_ERR") + "|"));
 				Assert.True(wm.IsDisposed);

@@ -8,18 +8,7 @@ namespace DorveZa.Tests
 {
 	public class RegisterTests
 	{
-		static void MakeMovie(string path, int sec)
-		{
-			ProcessStartInfo psi = new ProcessStartInfo("ffmpeg", "-v error -y -f lavfi -i testsrc=duration=" + sec + ":size=160x120:rate=25 \"" + path + "\"");
-			psi.UseShellExecute = false;
-			Process.Start(psi).WaitForExit();
-		}
 
-		static void Drop(Start s, string path)
-		{
-			DataObject d = new DataObject(DataFormats.FileDrop, new string[] { path });
-			AppHost.Call(s, "tbDrag_DragDrop", AppHost.Field<TextBox>(s, "tbDrag"), new DragEventArgs(d, 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy));
-		}
 
 		[Fact]
 		public void DroppedFolderIsRegisteredInBatchWithCaptures()
@@ -32,10 +21,10 @@ namespace DorveZa.Tests
 				config.showCaptWindow = true;
 				string dir = h.Path2("movies");
 				Directory.CreateDirectory(dir);
-				MakeMovie(Path.Combine(dir, "a.mpg"), 3);
-				MakeMovie(Path.Combine(dir, "b.avi"), 10);
+				AppHost.MakeMovie(Path.Combine(dir, "a.mpg"), 3);
+				AppHost.MakeMovie(Path.Combine(dir, "b.avi"), 10);
 
-				Drop(s, dir);
+				AppHost.Drop(s, "tbDrag", dir);
 
 				string[] names = { "a.mpg", "b.avi" };
 				int[][] secs = { new int[] { 0, 1, 2 }, new int[] { 0, 1, 3, 4, 5, 6, 8, 9 } };
@@ -72,15 +61,15 @@ namespace DorveZa.Tests
 				TextBox status = AppHost.Field<TextBox>(s, "tbDrag");
 				string fake = h.Path2("fake.mpg");
 				File.WriteAllText(fake, "not a movie");
-				Drop(s, fake);
+				AppHost.Drop(s, "tbDrag", fake);
 				Assert.True(AppHost.Until(() => status.Text.Contains("動画ファイルを開けません：fake.mpg"), 10000));
 
 				// over the file count limit of an unregistered copy: refused with a message
 				string movie = h.Path2("m.mpg");
-				MakeMovie(movie, 1);
+				AppHost.MakeMovie(movie, 1);
 				s.currentRegFiles = A_MV_ALBUM.maxFreeMgmtLimit;
 				h.Dialogs.Clear();
-				Drop(s, movie);
+				AppHost.Drop(s, "tbDrag", movie);
 				AppHost.Pump(500);
 				Assert.Single(h.Dialogs);
 				Assert.DoesNotContain("保存して閉じる", h.Dialogs[0]);

@@ -11,12 +11,6 @@ namespace DorveZa.Tests
 	/// <summary>Relinking moved movies (btnReLink, DirPicker, findFolder) and the Debug dialog.</summary>
 	public class RelinkTests
 	{
-		static void MakeMovie(string path, int sec)
-		{
-			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			Process p = Process.Start(new ProcessStartInfo("ffmpeg", "-v quiet -y -f lavfi -i testsrc=duration=" + sec + ":size=160x120:rate=25 \"" + path + "\"") { UseShellExecute = false });
-			p.WaitForExit();
-		}
 
 		/// <summary>Files an album entry for movie as the program does: xml, two captures, ama-folder.xml.</summary>
 		static string Register(Start s, string movie)
@@ -86,7 +80,7 @@ namespace DorveZa.Tests
 			{
 				Start s = h.Open();
 				string org = h.Path2("mv", "old", "a.mpg");
-				MakeMovie(org, 2);
+				AppHost.MakeMovie(org, 2);
 				string oldBody = Register(s, org);
 				string moved = h.Path2("mv", "new", "sub", "b.mpg");
 				Directory.CreateDirectory(Path.GetDirectoryName(moved));
@@ -114,8 +108,8 @@ namespace DorveZa.Tests
 			{
 				Start s = h.Open();
 				string a = h.Path2("mv", "old", "a.mpg"), c = h.Path2("mv", "old", "c.mpg");
-				MakeMovie(a, 2);
-				MakeMovie(c, 3);
+				AppHost.MakeMovie(a, 2);
+				AppHost.MakeMovie(c, 3);
 				string aBody = Register(s, a), cBody = Register(s, c);
 				string moved = h.Path2("mv", "new", "a.mpg");
 				Directory.CreateDirectory(Path.GetDirectoryName(moved));
