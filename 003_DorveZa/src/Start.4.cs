@@ -368,6 +368,7 @@ namespace DorveZa
 					theLogin.ShowMyDialog(this);
 					ret = theLogin.isFail;
 					config = theLogin.config;
+					theLogin.Dispose();	// Mono は閉じたダイアログを終了時にファイナライザで破棄し、破棄済みの主窓で落ちる
 					WriteSetting();
 				}
 			}
