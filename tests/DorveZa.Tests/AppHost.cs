@@ -106,6 +106,35 @@ namespace DorveZa.Tests
 			return path;
 		}
 
+		/// <summary>
+		/// Files an album entry for movie as the program does: its xml (with hash), nImgs captures of
+		/// one colour and the folder's ama-folder.xml. Returns the entry's path without extension.
+		/// </summary>
+		public static string FileEntry(string movie, int sec, int nImgs, System.Drawing.Color color, string hash)
+		{
+			string dir = A_MV_ALBUM.getAlbumFolder(movie);
+			Directory.CreateDirectory(dir);
+			string body = Path.Combine(dir, Path.GetFileNameWithoutExtension(movie));
+			FileEval fe = new FileEval();
+			fe.movieFile = movie;
+			fe.movieFileSize = (int)new FileInfo(movie).Length;
+			fe.movieFileSec = sec;
+			fe.hash = hash;
+			fe.nImgs = nImgs;
+			FileEval.WriteFileEval(body + ".xml", fe);
+			for (int i = 0; i < nImgs; i++)
+				using (System.Drawing.Bitmap b = new System.Drawing.Bitmap(32, 24))
+				{
+					using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(b)) g.Clear(color);
+					b.Save(body + i.ToString("D2") + ".jpg", System.Drawing.Imaging.ImageFormat.Jpeg);
+				}
+			UcDirList udl = new UcDirList();
+			udl.dirPath = Path.GetDirectoryName(movie);
+			udl.comment = "--";
+			udl.WriteFile(Path.Combine(dir, "ama-folder.xml"));
+			return body;
+		}
+
 		/// <summary>Drops path on the main window's box (tbDrag or tbQuickStart) through its drop handler.</summary>
 		public static void Drop(Start s, string box, string path)
 		{

@@ -13,27 +13,7 @@ namespace DorveZa.Tests
 		/// <summary>Makes a movie with ffmpeg and files its album entry as the program does, with captures of one colour.</summary>
 		static void Entry(string movie, int nImgs, Color color)
 		{
-			Directory.CreateDirectory(Path.GetDirectoryName(movie));
-			Process.Start(new ProcessStartInfo("ffmpeg", "-v error -y -f lavfi -i testsrc=duration=1:size=32x24:rate=25 \"" + movie + "\"") { UseShellExecute = false }).WaitForExit();
-			string dir = A_MV_ALBUM.getAlbumFolder(movie);
-			Directory.CreateDirectory(dir);
-			string body = Path.Combine(dir, Path.GetFileNameWithoutExtension(movie));
-			FileEval fe = new FileEval();
-			fe.movieFile = movie;
-			fe.movieFileSize = (int)new FileInfo(movie).Length;
-			fe.movieFileSec = 1;
-			fe.nImgs = nImgs;
-			FileEval.WriteFileEval(body + ".xml", fe);
-			for (int i = 0; i < nImgs; i++)
-				using (Bitmap b = new Bitmap(32, 24))
-				{
-					using (Graphics g = Graphics.FromImage(b)) g.Clear(color);
-					b.Save(body + i.ToString("D2") + ".jpg", System.Drawing.Imaging.ImageFormat.Jpeg);
-				}
-			UcDirList udl = new UcDirList();
-			udl.dirPath = Path.GetDirectoryName(movie);
-			udl.comment = "--";
-			udl.WriteFile(Path.Combine(dir, "ama-folder.xml"));
+			AppHost.FileEntry(AppHost.MakeMovie(movie, 1), 1, nImgs, color, "");
 		}
 
 		/// <summary>Lists the album again and selects its only folder, as a click on the folder grid does.</summary>

@@ -15,24 +15,7 @@ namespace DorveZa.Tests
 		/// <summary>Files an album entry for movie as the program does: xml, two captures, ama-folder.xml.</summary>
 		static string Register(Start s, string movie)
 		{
-			string dir = A_MV_ALBUM.getAlbumFolder(movie);
-			Directory.CreateDirectory(dir);
-			string body = Path.Combine(dir, Path.GetFileNameWithoutExtension(movie));
-			FileEval fe = new FileEval();
-			fe.movieFile = movie;
-			fe.movieFileSize = (int)new FileInfo(movie).Length;
-			fe.movieFileSec = 2;
-			fe.hash = new Compare(s).getHash(movie);
-			fe.nImgs = 2;
-			FileEval.WriteFileEval(body + ".xml", fe);
-			for (int i = 0; i < 2; i++)
-				using (Bitmap b = new Bitmap(16, 12))
-					b.Save(body + i.ToString("D2") + ".jpg", System.Drawing.Imaging.ImageFormat.Jpeg);
-			UcDirList udl = new UcDirList();
-			udl.dirPath = Path.GetDirectoryName(movie);
-			udl.comment = "--";
-			udl.WriteFile(Path.Combine(dir, "ama-folder.xml"));
-			return body;
+			return AppHost.FileEntry(movie, 2, 2, Color.Gray, new Compare(s).getHash(movie));
 		}
 
 		static void SelectFolder(Start s, string albumDir)
