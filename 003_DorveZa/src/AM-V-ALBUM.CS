@@ -230,13 +230,13 @@ namespace DorveZa
 
 		public static string getDvdFolder(string movieFolder)
 		{
-			// 小文字に統一
-			movieFolder=movieFolder.ToLower();
-			if(movieFolder.Length<=3 && File.Exists(movieFolder+"video_ts\\video_ts.ifo"))
+			// 小文字で探し、見つけたフォルダは元の綴りで返す
+			string lower=movieFolder.ToLower();
+			if(lower.Length<=3 && File.Exists(lower+"video_ts\\video_ts.ifo"))
 			{
-				return movieFolder+"video_ts";
+				return lower+"video_ts";
 			}
-			else if(movieFolder.IndexOf("video_ts")>0)
+			else if(lower.IndexOf("video_ts")>0)
 			{
 				return movieFolder;
 			}

@@ -88,6 +88,7 @@ namespace DorveZa {
             System.Windows.Forms.DialogResult ret2 =
                 selImgFrm.ShowDialog(startFrm);
             int cmd = selImgFrm.cmdType;
+            movieFile = selImgFrm.movieFile;	// SelImg may have moved the movie
             selImgFrm.Close();
             
             // ret == OK が押されたなら start register

@@ -5,6 +5,7 @@ using System.IO;
 using System.Data;
 using Microsoft.VisualBasic;
 using System.Resources;
+using System.Text.RegularExpressions;
 
 namespace DorveZa
 {
@@ -30,10 +31,7 @@ namespace DorveZa
 			// 文字を置換したpathでファイルが存在するかチェックする
 			if(tbFrom1.Text.Length>0)
 			{
-				org = org.ToLower();
-				tbFrom1.Text=tbFrom1.Text.ToLower();
-				tbTo1.Text=tbTo1.Text.ToLower();
-				org=org.Replace(tbFrom1.Text, tbTo1.Text);
+				org=Regex.Replace(org, Regex.Escape(tbFrom1.Text), tbTo1.Text.Replace("$", "$$"), RegexOptions.IgnoreCase);
 				if(org!=orgOrg && File.Exists(org))
 				{
 					StatusPrintFindReplace(tbFrom1.Text, tbTo1.Text, org);
@@ -44,10 +42,7 @@ namespace DorveZa
 			if(tbFrom2.Text.Length>0)
 			{
 				org = orgOrg;
-				org = org.ToLower();
-				tbFrom2.Text=tbFrom2.Text.ToLower();
-				tbTo2.Text=tbTo2.Text.ToLower();
-				org=org.Replace(tbFrom2.Text, tbTo2.Text);
+				org=Regex.Replace(org, Regex.Escape(tbFrom2.Text), tbTo2.Text.Replace("$", "$$"), RegexOptions.IgnoreCase);
 				if(org!=orgOrg && File.Exists(org))
 				{
 					StatusPrintFindReplace(tbFrom2.Text, tbTo2.Text, org);
@@ -58,10 +53,7 @@ namespace DorveZa
 			if(tbFrom3.Text.Length>0)
 			{
 				org = orgOrg;
-				org = org.ToLower();
-				tbFrom3.Text=tbFrom3.Text.ToLower();
-				tbTo3.Text=tbTo3.Text.ToLower();
-				org=org.Replace(tbFrom3.Text, tbTo3.Text);
+				org=Regex.Replace(org, Regex.Escape(tbFrom3.Text), tbTo3.Text.Replace("$", "$$"), RegexOptions.IgnoreCase);
 				if(org!=orgOrg && File.Exists(org))
 				{
 					StatusPrintFindReplace(tbFrom3.Text, tbTo3.Text, org);

@@ -418,10 +418,15 @@ using System.Text;
       if (uUpload != null){
 	uUpload.dtFile.Clear();
       }
+      // 選択中のフォルダは選択したままにする（Monoでは行の追加で選択が外れる）
+      System.Collections.ArrayList selDirs = new System.Collections.ArrayList();
+      for (int targetRow = 0; targetRow < dtDirName.Rows.Count; targetRow++){
+	if (dgLocalFolder.IsSelected(targetRow)) selDirs.Add(dgLocalFolder[targetRow, 0]);
+      }
       searchLocalList(dirName, uUpload);
       for (int targetRow = 0; targetRow < dtDirName.Rows.Count; targetRow++){
 	string targetDir = (string)dgLocalFolder[targetRow, 0];
-	if (targetDir == registeredFolder){
+	if (targetDir == registeredFolder || selDirs.Contains(targetDir)){
 	  dgLocalFolder.Select(targetRow);
 	}
       }

@@ -562,6 +562,7 @@ namespace DorveZa
             config.numInList = (int)nudNList.Value;
             config.showCaptWindow = cbxShowCaptWin.Checked;
             config.autoPlayNext = cbxAutoPlayNext.Checked;
+            config.searchRecursive = cbxRecursive.Checked;
             
             if ( config.isNet != -1 ) { // 再初期化されてない
                 int a = 0; 

@@ -491,6 +491,7 @@ namespace DorveZa
 			}
 			cbSort.SelectedIndex=sortType;
 			config.numInList=numInList;
+			createLocalList(A_MV_ALBUM.albumFolder, uUpload);
 			clearMergeList();
 			showMergeList(false);
 			

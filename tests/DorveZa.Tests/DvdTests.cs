@@ -9,10 +9,10 @@ namespace DorveZa.Tests
 {
 	public class DvdTests
 	{
-		// A DVD folder (named video_ts in lower case, as getDvdFolder wants) with one title a length.
+		// A DVD folder named VIDEO_TS, as on real discs, with one title a length.
 		static string MakeDvd(AppHost h, params int[] secs)
 		{
-			string dir = h.Path2("disc", "video_ts");
+			string dir = h.Path2("Disc", "VIDEO_TS");
 			Directory.CreateDirectory(dir);
 			for (int i = 1; i <= secs.Length; i++)
 			{

@@ -158,18 +158,20 @@ namespace DorveZa.Tests
 			using (AppHost h = new AppHost())
 			{
 				Start s = h.Open();
-				string old = h.Path2("old", "m.mpg"), moved = h.Path2("new", "m.mpg");
+				string old = h.Path2("Movies", "Old", "m.mpg"), moved = h.Path2("Movies", "New", "m.mpg");
 				Entry(old, 1, Color.Red);
-				Directory.CreateDirectory(h.Path2("new"));
+				Directory.CreateDirectory(h.Path2("Movies", "New"));
 				File.Move(old, moved);
 				foreach (string n in new string[] { "1", "2", "3" })
 					F<TextBox>(s, "tbFrom" + n).Text = F<TextBox>(s, "tbTo" + n).Text = "";
 				Assert.Null(s.FileExistWithReplaceString(old));
 
-				F<TextBox>(s, "tbFrom2").Text = h.Path2("old");
-				F<TextBox>(s, "tbTo2").Text = h.Path2("new");
+				F<TextBox>(s, "tbFrom2").Text = "OLD";	// the match ignores case
+				F<TextBox>(s, "tbTo2").Text = "New";
 				Assert.Equal(moved, s.FileExistWithReplaceString(old));
 				Assert.Equal(moved, s.FileExistWithReplaceString(moved));
+				Assert.Equal("OLD", F<TextBox>(s, "tbFrom2").Text);
+				Assert.Equal("New", F<TextBox>(s, "tbTo2").Text);
 
 				SelectFolder(s);
 				string tip = null;

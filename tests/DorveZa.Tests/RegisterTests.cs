@@ -20,19 +20,19 @@ namespace DorveZa.Tests
 				config.searchRecursive = true;
 				config.showCaptWindow = true;
 				string dir = h.Path2("movies");
-				Directory.CreateDirectory(dir);
+				Directory.CreateDirectory(Path.Combine(dir, "sub"));
 				AppHost.MakeMovie(Path.Combine(dir, "a.mpg"), 3);
-				AppHost.MakeMovie(Path.Combine(dir, "b.avi"), 10);
+				AppHost.MakeMovie(Path.Combine(dir, "sub", "b.avi"), 10);
 
 				AppHost.Drop(s, "tbDrag", dir);
 
-				string[] names = { "a.mpg", "b.avi" };
+				string[] names = { "a.mpg", Path.Combine("sub", "b.avi") };
 				int[][] secs = { new int[] { 0, 1, 2 }, new int[] { 0, 1, 3, 4, 5, 6, 8, 9 } };
 				for (int m = 0; m < 2; m++)
 				{
 					string movie = Path.Combine(dir, names[m]);
 					string body = Path.GetFileNameWithoutExtension(movie);
-					string album = Path.Combine("ALBUM-001", dir.TrimStart('/'));
+					string album = Path.Combine("ALBUM-001", Path.GetDirectoryName(movie).TrimStart('/'));
 					FileEval fe = FileEval.ReadFileEval(Path.Combine(album, body + ".xml"));
 					Assert.Equal(movie, fe.movieFile);
 					Assert.Equal((int)new FileInfo(movie).Length, fe.movieFileSize);
