@@ -5,7 +5,6 @@ using System.IO;
 using System.Data;
 using Microsoft.VisualBasic;
 using System.Resources;
-using System.Text.RegularExpressions;
 
 namespace DorveZa
 {
@@ -31,7 +30,7 @@ namespace DorveZa
 			// 文字を置換したpathでファイルが存在するかチェックする
 			if(tbFrom1.Text.Length>0)
 			{
-				org=Regex.Replace(org, Regex.Escape(tbFrom1.Text), tbTo1.Text.Replace("$", "$$"), RegexOptions.IgnoreCase);
+				org=Strings.Replace(org, tbFrom1.Text, tbTo1.Text, 1, -1, CompareMethod.Text);
 				if(org!=orgOrg && File.Exists(org))
 				{
 					StatusPrintFindReplace(tbFrom1.Text, tbTo1.Text, org);
@@ -42,7 +41,7 @@ namespace DorveZa
 			if(tbFrom2.Text.Length>0)
 			{
 				org = orgOrg;
-				org=Regex.Replace(org, Regex.Escape(tbFrom2.Text), tbTo2.Text.Replace("$", "$$"), RegexOptions.IgnoreCase);
+				org=Strings.Replace(org, tbFrom2.Text, tbTo2.Text, 1, -1, CompareMethod.Text);
 				if(org!=orgOrg && File.Exists(org))
 				{
 					StatusPrintFindReplace(tbFrom2.Text, tbTo2.Text, org);
@@ -53,7 +52,7 @@ namespace DorveZa
 			if(tbFrom3.Text.Length>0)
 			{
 				org = orgOrg;
-				org=Regex.Replace(org, Regex.Escape(tbFrom3.Text), tbTo3.Text.Replace("$", "$$"), RegexOptions.IgnoreCase);
+				org=Strings.Replace(org, tbFrom3.Text, tbTo3.Text, 1, -1, CompareMethod.Text);
 				if(org!=orgOrg && File.Exists(org))
 				{
 					StatusPrintFindReplace(tbFrom3.Text, tbTo3.Text, org);
