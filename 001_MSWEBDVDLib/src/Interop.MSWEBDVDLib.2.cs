@@ -118,16 +118,16 @@ namespace MSWEBDVDLib {
 
         /// <summary>
         /// Unsubscribes one ready-state handler by finding the first sink whose ready-state
-        /// delegate equals it. The list is created only by an add, so this path expects at least
-        /// one earlier add since the provider was created or last reset. A handler that is not
-        /// found leaves everything unchanged and makes no COM call.
+        /// delegate equals it. The list is created only by an add; before any add, or after the last
+        /// sink was removed, there is no list and the count is 0. A handler that is not found
+        /// leaves everything unchanged and makes no COM call.
         /// </summary>
         public void remove_ReadyStateChange(MSWEBDVDLib._IMSWebDVD_ReadyStateChangeEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
                 // The count is read before anything is removed; it bounds the loop and later
                 // decides whether this removal empties the list.
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 // Scans in insertion order, so when the same handler was added more than once, the
                 // oldest matching sink is the one removed.
@@ -203,7 +203,7 @@ namespace MSWEBDVDLib {
         public void remove_UpdateOverlay(MSWEBDVDLib._IMSWebDVD_UpdateOverlayEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -258,7 +258,7 @@ namespace MSWEBDVDLib {
         public void remove_PlayPrevChapter(MSWEBDVDLib._IMSWebDVD_PlayPrevChapterEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -316,7 +316,7 @@ namespace MSWEBDVDLib {
         public void remove_PlayTitle(MSWEBDVDLib._IMSWebDVD_PlayTitleEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -374,7 +374,7 @@ namespace MSWEBDVDLib {
         public void remove_ReturnFromSubmenu(MSWEBDVDLib._IMSWebDVD_ReturnFromSubmenuEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -427,7 +427,7 @@ namespace MSWEBDVDLib {
         public void remove_Stop(MSWEBDVDLib._IMSWebDVD_StopEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -484,7 +484,7 @@ namespace MSWEBDVDLib {
         public void remove_PlayNextChapter(MSWEBDVDLib._IMSWebDVD_PlayNextChapterEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -538,7 +538,7 @@ namespace MSWEBDVDLib {
         public void remove_ReplayChapter(MSWEBDVDLib._IMSWebDVD_ReplayChapterEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -592,7 +592,7 @@ namespace MSWEBDVDLib {
         public void remove_PlayChapter(MSWEBDVDLib._IMSWebDVD_PlayChapterEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -646,7 +646,7 @@ namespace MSWEBDVDLib {
         public void remove_PlayChapterInTitle(MSWEBDVDLib._IMSWebDVD_PlayChapterInTitleEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -698,7 +698,7 @@ namespace MSWEBDVDLib {
         public void remove_PlayAtTime(MSWEBDVDLib._IMSWebDVD_PlayAtTimeEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -753,7 +753,7 @@ namespace MSWEBDVDLib {
         public void remove_PlayAtTimeInTitle(MSWEBDVDLib._IMSWebDVD_PlayAtTimeInTitleEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -806,7 +806,7 @@ namespace MSWEBDVDLib {
         public void remove_ChangeCurrentAngle(MSWEBDVDLib._IMSWebDVD_ChangeCurrentAngleEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -861,7 +861,7 @@ namespace MSWEBDVDLib {
         public void remove_ChangeCurrentSubpictureStream(MSWEBDVDLib._IMSWebDVD_ChangeCurrentSubpictureStreamEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -915,7 +915,7 @@ namespace MSWEBDVDLib {
         public void remove_ChangeCurrentAudioStream(MSWEBDVDLib._IMSWebDVD_ChangeCurrentAudioStreamEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -969,7 +969,7 @@ namespace MSWEBDVDLib {
         public void remove_PauseOn(MSWEBDVDLib._IMSWebDVD_PauseOnEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -1023,7 +1023,7 @@ namespace MSWEBDVDLib {
         public void remove_StillOff(MSWEBDVDLib._IMSWebDVD_StillOffEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -1077,7 +1077,7 @@ namespace MSWEBDVDLib {
         public void remove_SelectOrActivatButton(MSWEBDVDLib._IMSWebDVD_SelectOrActivatButtonEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -1132,7 +1132,7 @@ namespace MSWEBDVDLib {
         public void remove_Resume(MSWEBDVDLib._IMSWebDVD_ResumeEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -1187,7 +1187,7 @@ namespace MSWEBDVDLib {
         public void remove_ShowMenu(MSWEBDVDLib._IMSWebDVD_ShowMenuEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -1242,7 +1242,7 @@ namespace MSWEBDVDLib {
         public void remove_PlayBackwards(MSWEBDVDLib._IMSWebDVD_PlayBackwardsEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -1296,7 +1296,7 @@ namespace MSWEBDVDLib {
         public void remove_PlayForwards(MSWEBDVDLib._IMSWebDVD_PlayForwardsEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -1351,7 +1351,7 @@ namespace MSWEBDVDLib {
         public void remove_DVDNotify(MSWEBDVDLib._IMSWebDVD_DVDNotifyEventHandler handler) {
             System.Threading.Monitor.Enter(this);
             try {
-                int eventSinkCount = m_aEventSinkHelpers.Count;
+                int eventSinkCount = (m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count;
                 int index = 0;
                 for (
                 ; (index < eventSinkCount); 
@@ -1389,13 +1389,10 @@ namespace MSWEBDVDLib {
         }
 
         /// <summary>
-        /// Disposal runs the instance's finalization logic directly and then removes the object
-        /// from the finalization queue.
+        /// Disposal removes the object from the finalization queue. The class declares no
+        /// finalizer, and C# does not let Dispose call Finalize directly.
         /// </summary>
         public void Dispose() {
-            this.Finalize();
-            // Keeps the garbage collector from running the finalization logic a second time after
-            // Dispose has already run it.
             System.GC.SuppressFinalize(this);
         }
     }

@@ -560,7 +560,7 @@ namespace DorveZa
 	{
 		public string movieFile="";
 		// 計算量軽減用にファイルサイズを意味するファイル名
-		public int movieFileSize=0;
+		public long movieFileSize=0;
 
 		public int movieFileSec = -1;
 
@@ -661,7 +661,7 @@ namespace DorveZa
 		public string nickName;
 		public string movieFile;
 		public string localFile;
-		public int movieFileSize;
+		public long movieFileSize;
 		public UcThumb ucTh;
 	}
 

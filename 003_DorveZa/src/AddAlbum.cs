@@ -279,6 +279,7 @@ namespace DorveZa
 					, MessageBoxButtons.OK
 					, MessageBoxIcon.Error);
 				this.DialogResult = DialogResult.Cancel;
+				return;
 			}
 			selectedFolder = strAlbumName;
 		}
@@ -316,6 +317,7 @@ namespace DorveZa
 					, MessageBoxButtons.OK
 					, MessageBoxIcon.Error);
 				this.DialogResult = DialogResult.Cancel;
+				return;
 			}
 			selectedFolder = strNewAlbumName;
 		}

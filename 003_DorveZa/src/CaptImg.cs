@@ -24,7 +24,7 @@ namespace DorveZa
 		public Start startFrm;
 		public string albumFolder;
 		public RegImgAttr[] selImg;
-		public static int movieFileSize;
+		public static long movieFileSize;
 		public static int movieFileSec;
 
 		private const int MAX_IMGS = 8;
@@ -135,7 +135,7 @@ namespace DorveZa
 			try {
 				axMediaPlayer1.FileName = movieFile;
 				duration = axMediaPlayer1.Duration;
-				movieFileSize = (int)new FileInfo(movieFile).Length;
+				movieFileSize = new FileInfo(movieFile).Length;
 			}
 			catch (Exception e) {
 				Console.WriteLine(e.Message);

@@ -43,7 +43,7 @@ namespace DorveZa
 				{
 					fs.Position = pos;
 					part = fs.ReadByte();
-					hash += part.ToString("X2");
+					hash += ((byte)part).ToString("X2"); // 終端の-1はcompHashと同じく0xFF
 					pos += seek;
 				}
 			}
@@ -95,7 +95,7 @@ namespace DorveZa
 						pos += seek;
 						if (part != part1)
 						{
-							st.StatusPrint(2, RM.l.GetString("SB_SM_DIFF_CONT") + pos.ToString() + ")：" + Comparedfile);
+							st.StatusPrint(2, RM.l.GetString("SB_SM_DIFF_CONT") + (pos - seek).ToString() + ")：" + Comparedfile);
 							ret = false;
 							break;
 						}
@@ -231,7 +231,7 @@ namespace DorveZa
 			}
 			catch(Exception e)
 			{
-				Console.WriteLine(e.Message);
+				this.st.StatusPrint(2, RM.l.GetString("SB_SM_RD_FAIL") + folder1 + ", " + e.Message);
 			}
 
 			return 0;

@@ -91,7 +91,7 @@ namespace DorveZa {
             }
             catch (Exception e)
             {
-                Console.WriteLine(e.Message);
+                st.StatusPrint(2, "フォルダの読み込み処理に失敗しました：" + folder1 + ", " + e.Message);
             }
 			return(0);
 		}

@@ -60,6 +60,7 @@ namespace DorveZa
 		/// </summary>
 		private bool 	isPlaying      		 = true;
 		private bool    didChangeEval  		 = false;
+		private ToolTip tt                   = null;
 		/// <summary>
 		/// startMovie sets this to 1, so tmWatch_Tick refocuses tbPos from the second tick onward,
 		/// on every tick.
@@ -658,6 +659,8 @@ namespace DorveZa
 						tbComment.Enabled = false;
 					}
 					else {
+						lbLevel.Enabled  = true;
+						tbComment.Enabled = true;
 						lbLevel.SelectedIndex  = aFe.level;
 						tbComment.Text         = aFe.comment;
 					}
@@ -691,7 +694,8 @@ namespace DorveZa
 					tbComment.Text         = aFe.comment;
 				}
 
-				ToolTip tt  = new ToolTip();
+				if (tt != null) tt.Dispose(); // 前のエントリのツールチップ
+				tt  = new ToolTip();
 				tt.ShowAlways          = true;
 				tt.AutoPopDelay        = 30000;
 				tt.SetToolTip(btnPause, RM.l.GetString("WC_TT_BTNPAUSE"));
@@ -715,7 +719,8 @@ namespace DorveZa
 			TopMost           = cbxTop.Checked;
 			tbPos.Focus();
 			// Window moves are saved back to startFrm only after setMovie has attached this
-			// handler.
+			// handler, once however many entries are opened.
+			this.Move -= new System.EventHandler(this.DvdView_Move);
 			this.Move += new System.EventHandler(this.DvdView_Move);
 		}
 
@@ -738,6 +743,7 @@ namespace DorveZa
 					startFrm.StatusPrint(2, e.ToString());
 					startFrm.StatusPrint(0, RM.l.GetString("DV_SM_CURDOM") + axMSWebDVD1.CurrentDomain);}
 			}
+			isPlaying             = true;
 			axMSWebDVD1.Volume    = tbVolume.Value;
 			tbPos.Focus();
 

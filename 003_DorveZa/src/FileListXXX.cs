@@ -28,9 +28,9 @@ namespace DorveZa
 			int i = 0;
 			foreach(string file in al)
 			{
-				string[] t = file.Split(',');
-				files[i] = t[1];
-				titles[i] = t[0];
+				int k = file.LastIndexOf(','); // タイトルには','が入り得る
+				files[i] = file.Substring(k + 1);
+				titles[i] = file.Substring(0, k);
 				string path = System.IO.Path.GetDirectoryName(files[i]);
 				path = path.Substring(2);
 				titlesWithFile[i] = titles[i] + "(" + path + ")";

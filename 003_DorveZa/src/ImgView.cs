@@ -323,81 +323,88 @@ namespace DorveZa
 			// comment, and that comment would be written into this video's file.
 			cbLevel.SelectedIndexChanged -= new System.EventHandler(this.cbLevel_SelectedIndexChanged);
 			tbComment.TextChanged -= new System.EventHandler(this.tbComment_TextChanged);
+			try{
+				// source image file をロード (前の画像は破棄)
+				Image oldImg = pbxImg.Image;
+				pbxImg.Image = Image.FromFile(imgList[tbChange.Value-1].imgPath);
+				if(oldImg != null) oldImg.Dispose();
+				// はみ出し部分が黒く表示されないようにする
+				pbxImg.Width = pbxImg.Height * pbxImg.Image.Width / pbxImg.Image.Height;
+				pbxImg.Left = (this.Width - pbxImg.Width) / 2;
 
-			// source image file をロード
-			pbxImg.Image = Image.FromFile(imgList[tbChange.Value-1].imgPath);
-			// はみ出し部分が黒く表示されないようにする
-			pbxImg.Width = pbxImg.Height * pbxImg.Image.Width / pbxImg.Image.Height;
-			pbxImg.Left = (this.Width - pbxImg.Width) / 2;
+				FileEval fe = (FileEval)dvMerge[imgList[tbChange.Value-1].listPos]["ColFileEval"];
 
-			FileEval fe = (FileEval)dvMerge[imgList[tbChange.Value-1].listPos]["ColFileEval"];
-
-			// Per-video fields are reloaded only on a change of video, so stepping between
-			// captures of the same video leaves the rating and comment controls alone.
-			if(curListPos != imgList[tbChange.Value-1].listPos){ // 同じなら何もしない
-				curListPos = imgList[tbChange.Value-1].listPos;
-				cbLevel.SelectedIndex = fe.level;
-				lnkMovieFile.Text = Path.GetFileName(fe.movieFile);
-				lblFolder.Text = Path.GetDirectoryName(fe.movieFile);
-				// "N" gives two decimals, so dropping the last three characters turns 1234567 into
-				// "1,234,567.00" and then "1,234,567".
-				string sz = fe.movieFileSize.ToString("N"); // ','区切りで文字列化
-				sz = sz.Substring(0, sz.Length-3); // 小数点以下は除く
-				if(fe.movieFileSec >= 0){
-					// For example, 125 seconds shows as 2 min 5 sec. When movieFileSec is
-					// negative, lblAttr keeps whatever text it had.
-					int min = fe.movieFileSec / 60;
-					int sec = fe.movieFileSec % 60;
-					if(RM.l.GetString("LANG") == "JP"){
-						lblAttr.Text = sz + "バイト, " + min + "分" + sec + "秒";
-					}else{
-						lblAttr.Text = sz + "bytes, " + min + "min" + sec + "sec";
+				// Per-video fields are reloaded only on a change of video, so stepping between
+				// captures of the same video leaves the rating and comment controls alone.
+				if(curListPos != imgList[tbChange.Value-1].listPos){ // 同じなら何もしない
+					curListPos = imgList[tbChange.Value-1].listPos;
+					cbLevel.SelectedIndex = fe.level;
+					lnkMovieFile.Text = Path.GetFileName(fe.movieFile);
+					lblFolder.Text = Path.GetDirectoryName(fe.movieFile);
+					// "N2" gives two decimals in any locale, so dropping the last three characters
+					// turns 1234567 into "1,234,567.00" and then "1,234,567".
+					string sz = fe.movieFileSize.ToString("N2"); // ','区切りで文字列化
+					sz = sz.Substring(0, sz.Length-3); // 小数点以下は除く
+					if(fe.movieFileSec >= 0){
+						// For example, 125 seconds shows as 2 min 5 sec. When movieFileSec is
+						// negative, lblAttr keeps whatever text it had.
+						int min = fe.movieFileSec / 60;
+						int sec = fe.movieFileSec % 60;
+						if(RM.l.GetString("LANG") == "JP"){
+							lblAttr.Text = sz + "バイト, " + min + "分" + sec + "秒";
+						}else{
+							lblAttr.Text = sz + "bytes, " + min + "min" + sec + "sec";
+						}
 					}
-				}
-				tbComment.Text = fe.comment;
+					tbComment.Text = fe.comment;
 
-				// A null result means the file was not found. A result equal to movieFile means it
-				// was found at its stored path, and any other result is the path it was found at
-				// instead, which the tooltip shows.
-				string readablePath = startFrm.FileExistWithReplaceString(fe.movieFile);
-				if(readablePath == null){ // 動画が見つからない
-					lnkMovieFile.Font = new Font("MS UI Gothic", 9, FontStyle.Regular);
-					lnkMovieFile.LinkColor = Color.Red;
-					lnkMovieFile.LinkBehavior = LinkBehavior.NeverUnderline;
-					lnkMovieFile.BackColor = Color.FromArgb(192, 192, 255);
-					toolTip1.SetToolTip(lnkMovieFile, RM.l.GetString("TT_FILE_NOTFOUND"));
-				}else{ // 動画がある -> 再生リンクを活性化
-					lnkMovieFile.Enabled = true;
-					if(readablePath == fe.movieFile){
-						lnkMovieFile.BackColor = Color.FromName("Control"); 
-						toolTip1.SetToolTip(lnkMovieFile, RM.l.GetString("TT_LINKCLICK"));
-					}else{
-						lnkMovieFile.BackColor = Color.FromArgb(192, 192, 255); 
-						toolTip1.SetToolTip(lnkMovieFile, RM.l.GetString("TT_FILE_FOUND_REPLACEPATH")+readablePath);
+					// A null result means the file was not found. A result equal to movieFile means it
+					// was found at its stored path, and any other result is the path it was found at
+					// instead, which the tooltip shows.
+					string readablePath = startFrm.FileExistWithReplaceString(fe.movieFile);
+					if(readablePath == null){ // 動画が見つからない
+						lnkMovieFile.Font = new Font("MS UI Gothic", 9, FontStyle.Regular);
+						lnkMovieFile.LinkColor = Color.Red;
+						lnkMovieFile.LinkBehavior = LinkBehavior.NeverUnderline;
+						lnkMovieFile.BackColor = Color.FromArgb(192, 192, 255);
+						toolTip1.SetToolTip(lnkMovieFile, RM.l.GetString("TT_FILE_NOTFOUND"));
+					}else{ // 動画がある -> 再生リンクを活性化
+						lnkMovieFile.Font = new Font("MS UI Gothic", 9, FontStyle.Bold);
+						lnkMovieFile.LinkColor = Color.Blue;
+						lnkMovieFile.LinkBehavior = LinkBehavior.SystemDefault;
+						lnkMovieFile.Enabled = true;
+						if(readablePath == fe.movieFile){
+							lnkMovieFile.BackColor = Color.FromName("Control"); 
+							toolTip1.SetToolTip(lnkMovieFile, RM.l.GetString("TT_LINKCLICK"));
+						}else{
+							lnkMovieFile.BackColor = Color.FromArgb(192, 192, 255); 
+							toolTip1.SetToolTip(lnkMovieFile, RM.l.GetString("TT_FILE_FOUND_REPLACEPATH")+readablePath);
+						}
 					}
+					lnkMovieFile.LinkVisited = false; // to recover the link color
 				}
-				lnkMovieFile.LinkVisited = false; // to recover the link color
-			}
-			// The dark background marks the last capture of a video, where the next entry belongs
-			// to another row. The Value < nImgs test keeps the look-ahead within imgList on the
-			// final capture.
-			if(tbChange.Value < nImgs && curListPos != imgList[tbChange.Value].listPos){ // 最後（画像が１つも表示されない）の時は BackColor を元に戻す
-				this.BackColor = Color.FromName("ControlDark"); // ページ区切り
-			}else{
-				this.BackColor = Color.FromName("Control"); 
-			}
-			// For example, "2/5 , 3/8" means video 2 of 5, capture 3 of 8.
-			lblOrder.Text = (curListPos+1) + "/" + dvMerge.Count + " , " + (imgList[tbChange.Value-1].captPos+1)  + "/" + fe.nImgs;
+				// The dark background marks the last capture of a video, where the next entry belongs
+				// to another row. The Value < nImgs test keeps the look-ahead within imgList on the
+				// final capture.
+				if(tbChange.Value < nImgs && curListPos != imgList[tbChange.Value].listPos){ // 最後（画像が１つも表示されない）の時は BackColor を元に戻す
+					this.BackColor = Color.FromName("ControlDark"); // ページ区切り
+				}else{
+					this.BackColor = Color.FromName("Control"); 
+				}
+				// For example, "2/5 , 3/8" means video 2 of 5, capture 3 of 8.
+				lblOrder.Text = (curListPos+1) + "/" + dvMerge.Count + " , " + (imgList[tbChange.Value-1].captPos+1)  + "/" + fe.nImgs;
 
-			// pbCapt
-			pbCapt.Minimum = 1;
-			// The range is reset for each video because each video can have a different number of
-			// captures.
-			pbCapt.Maximum = fe.nImgs;
-			pbCapt.Value = imgList[tbChange.Value-1].captPos+1;
+				// pbCapt
+				pbCapt.Minimum = 1;
+				// The range is reset for each video because each video can have a different number of
+				// captures.
+				pbCapt.Maximum = fe.nImgs;
+				pbCapt.Value = imgList[tbChange.Value-1].captPos+1;
 
-			cbLevel.SelectedIndexChanged += new System.EventHandler(this.cbLevel_SelectedIndexChanged);
-			tbComment.TextChanged += new System.EventHandler(this.tbComment_TextChanged);
+			}finally{ // 画像が読めなくても評価とコメントの保存は戻す
+				cbLevel.SelectedIndexChanged += new System.EventHandler(this.cbLevel_SelectedIndexChanged);
+				tbComment.TextChanged += new System.EventHandler(this.tbComment_TextChanged);
+			}
 		}
 
 		private void tbChange_Scroll(object sender, System.EventArgs e)

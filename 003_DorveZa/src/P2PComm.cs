@@ -46,12 +46,15 @@ namespace DorveZa {
                     
                 } catch (ArgumentNullException ane) {
                     Console.WriteLine("ArgumentNullException : {0}",ane.ToString());
+                    hdl.Close();
                     return false;
                 } catch (SocketException se) {
                     Console.WriteLine("SocketException : {0}",se.ToString());
+                    hdl.Close();
                     return false;
                 } catch (Exception e) {
                     Console.WriteLine("Unexpected exception : {0}", e.ToString());
+                    hdl.Close();
                     return false;
                 }
             } catch (Exception e) {
@@ -73,6 +76,9 @@ namespace DorveZa {
                 Socket[] slist = new Socket[1];
                 slist[0] = hdl;
                 Socket.Select(slist, null, null, timeout);
+                if (slist[0] == null){ // timeout (Selectは受信可能でないソケットをリストから外す)
+                    break;
+                }
                 int numBytes = hdl.Receive( byteArray, totalRecvBytes, len, 0);
                 if (numBytes == 0){
                     break;
@@ -212,7 +218,7 @@ namespace DorveZa {
             return (string)ret;
         }
 
-        public int GetFileWithQ(string name, string dest, string local, int dlSize, startAcqParam sap){
+        public int GetFileWithQ(string name, string dest, string local, long dlSize, startAcqParam sap){
             string msg;
             FileStream foreverStream = null;
             int maxVal = 0;
@@ -226,7 +232,7 @@ namespace DorveZa {
 
                 // サイズを受信する
                 msg = ReceiveString();
-                long fileSize = Convert.ToInt32(msg);
+                long fileSize = Convert.ToInt64(msg);
                 if (fileSize < 0){
 
                     SendString("0");
@@ -275,7 +281,7 @@ namespace DorveZa {
                 SendString(fileSize.ToString());         // read bytes
 
                 msg = ReceiveString();
-                long bytesToRecv =  Convert.ToInt32(msg);
+                long bytesToRecv =  Convert.ToInt64(msg);
 
                 if (bytesToRecv > 0){
                     long totalRecvBytes = 0;
@@ -359,7 +365,7 @@ namespace DorveZa {
 
                 // サイズを受信する
                 msg = ReceiveString();
-                long fileSize = Convert.ToInt32(msg);
+                long fileSize = Convert.ToInt64(msg);
                 if (fileSize < 0){
                     SendString("0");
                     SendString("0");
@@ -371,6 +377,7 @@ namespace DorveZa {
                 foreverStream = 
                     new FileStream(local, System.IO.FileMode.OpenOrCreate,
                     FileAccess.Write, FileShare.None);
+                foreverStream.Position = foreverStream.Length;
                 long offset = foreverStream.Position;
 
                 // (offset/65536) -1 * 65536 で取得開始位置を決める
@@ -388,7 +395,7 @@ namespace DorveZa {
                 SendString(fileSize.ToString());         // read bytes
 
                 msg = ReceiveString();
-                long bytesToRecv =  Convert.ToInt32(msg);
+                long bytesToRecv =  Convert.ToInt64(msg);
 
                 if (bytesToRecv > 0){
                     long totalRecvBytes = 0;
@@ -411,6 +418,7 @@ namespace DorveZa {
                         foreverStream.Write(buff, 0, numBytes);
                         totalRecvBytes += numBytes;
                     }
+                    foreverStream.SetLength(foreverStream.Position); // 前の長いファイルの残りを切る
                 }
                 if (foreverStream != null){
                     foreverStream.Close();

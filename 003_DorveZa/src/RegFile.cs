@@ -18,7 +18,7 @@ namespace DorveZa {
         public String movieFile;
         public ConfigData config;
         private string albumFolder;
-        private int movieFileSize;
+        private long movieFileSize;
         private int movieFileSec;
         private bool isFirst = true;
 
@@ -64,6 +64,7 @@ namespace DorveZa {
             movieFileSize = CaptImg.movieFileSize;
             movieFileSec  = CaptImg.movieFileSec;
             captImgFrm.Close();
+            captImgFrm.Dispose();
             
             if ( ! ret1.Equals(System.Windows.Forms.DialogResult.OK)) {
                 startFrm.StatusPrint(2, 
@@ -151,6 +152,7 @@ namespace DorveZa {
             movieFileSize = CaptImg.movieFileSize;
             movieFileSec  = CaptImg.movieFileSec;
             captImgFrm.Close();
+            captImgFrm.Dispose();
             
             // 指定画像配列をselImgFrm.selImgで受け取る。
             SelImg selImgFrm  = new SelImg();

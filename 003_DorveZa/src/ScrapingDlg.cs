@@ -406,6 +406,7 @@ namespace DorveZa
 			// 背景用bmpへ白を書く
 			System.Drawing.Graphics	g = System.Drawing.Graphics.FromImage(bmpBack);
 			g.FillRectangle(Brushes.White, 0, 0, bmpBack.Width, bmpBack.Height);
+			g.Dispose();
 			font = new Font("ＭＳゴシック", 16);
 
 			// An executable whose name starts with "amfplayer" runs in DX mode. That mode leaves
@@ -735,6 +736,8 @@ namespace DorveZa
 					}
 				}
 			}			// if menu == 3
+			pen.Dispose();
+			font.Dispose();
 		}				// pbxImage_Paint
 
 		/// <summary>

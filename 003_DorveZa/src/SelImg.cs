@@ -41,7 +41,7 @@ namespace DorveZa
 		public Start startFrm;
 		public string movieFile;
 		public string fileBody; // file name body.
-		public int movieFileSize;
+		public long movieFileSize;
 		public int movieFileSec;
 		public bool isRegisted;
 		public visibleMode netCtrl;
@@ -462,10 +462,10 @@ namespace DorveZa
 			// Splits the clip length for display; 125 seconds gives 2 minutes 5 seconds.
 			int minute = (movieFileSec / 60);
 			int second = (movieFileSec % 60);
-			// The "N" format adds group separators and two decimals, and the cut drops the last
-			// three characters. In an English culture 1234567 becomes "1,234,567.00" and then
-			// "1,234,567".
-			String size = movieFileSize.ToString("N");
+			// The "N2" format adds group separators and two decimals in any culture, and the cut
+			// drops the last three characters. In an English culture 1234567 becomes
+			// "1,234,567.00" and then "1,234,567".
+			String size = movieFileSize.ToString("N2");
 			size = size.Substring(0, size.Length - 3);
 
 			if (RM.l.GetString("LANG") == "JP") {
@@ -631,8 +631,8 @@ namespace DorveZa
 			}
 
 			String filetitle = albumFolder + Path.DirectorySeparatorChar + fileBody + ".xml";
-			// If the description cannot be written, the frame copies just made are deleted again.
-			// The status message and the OK result below follow in either case.
+			// If the description cannot be written, the frame copies just made are deleted again
+			// and the dialog stays open, with no success message and no OK result.
 			if (!FileEval.WriteFileEval(filetitle, fev)) {
 				// 失敗したら、ファイルを削除する
 				for (int i = 0; i < stordImgAttr.Length; i++) {
@@ -640,6 +640,7 @@ namespace DorveZa
 						File.Delete(stordImgAttr[i].dest);
 					}
 				}
+				return;
 			}
 			
 			startFrm.StatusPrint(0, Path.GetFileName(movieFile) + RM.l.GetString("SI_SM_REGALBUM"));

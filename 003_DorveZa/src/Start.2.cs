@@ -351,7 +351,7 @@ namespace DorveZa{
 			// dcFSize
 			// 
 			this.dcFSize.ColumnName = "ColFSize";
-			this.dcFSize.DataType = typeof(System.Int32);
+			this.dcFSize.DataType = typeof(System.Int64);
 			// 
 			// dcLevel
 			// 

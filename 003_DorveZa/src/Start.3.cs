@@ -408,7 +408,7 @@ using System.Text;
 	}
       }
       catch (System.Exception e1){
-	System.Console.WriteLine(e1.Message);
+	StatusPrint(2, "フォルダを読み込めませんでした：" + dirName + "\r\n" + e1.Message);
       }
     }
 
@@ -434,7 +434,6 @@ using System.Text;
       
       if (config.isNetAccess == true){
 	uUpload.WriteFile("ama-upload.xml");
-	dgLocalFolder.CaptionText += "P2P公開ファイル数：" + config.currentUploads.ToString();
 	dispQueueStatus();
       }
       int totalFilesCount = 0;
@@ -447,6 +446,9 @@ using System.Text;
       }
       currentRegFiles = totalFilesCount;
       dgLocalFolder.CaptionText = RM.l.GetString("START_DGFOLDER_TEXT") + currentRegFiles;
+      if (config.isNetAccess == true){
+	dgLocalFolder.CaptionText += "　P2P公開ファイル数：" + config.currentUploads.ToString();
+      }
       if (r != dtDirName.Rows.Count){
 	config.limitValue(true);
       }

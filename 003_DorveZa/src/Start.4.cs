@@ -24,6 +24,7 @@ namespace DorveZa
 				{
 					MessageBox.Show("ALBUM フォルダの名称変更が出来ませんでしたので終了します。", null, MessageBoxButtons.OK, MessageBoxIcon.Error);
 					Application.Exit();
+					return;
 				}
 			}
 			else if (Directory.Exists("ALBUM-標準") && !Directory.Exists("ALBUM-001"))
@@ -34,6 +35,7 @@ namespace DorveZa
 				{
 					MessageBox.Show("\"ALBUM-標準\" フォルダの名称変更が出来ませんでしたので終了します。", null, MessageBoxButtons.OK, MessageBoxIcon.Error);
 					Application.Exit();
+					return;
 				}
 			}
 			else
@@ -595,13 +597,21 @@ namespace DorveZa
 				String[] dlst = Directory.GetDirectories(dirPath);
 				foreach(String dir in dlst)
 				{
-					regSingleDirWhenItHasMov(dir);
+					// 登録できないフォルダがあっても、その下位と残りのフォルダは登録する
+					try
+					{
+						regSingleDirWhenItHasMov(dir);
+					}
+					catch(Exception e)
+					{
+						StatusPrint(2, "フォルダを登録できませんでした：" + dir + "\r\n" + e.Message);
+					}
 					regRecursiveDir(dir);
 				}
 			}
 			catch(Exception e)
 			{
-				Console.WriteLine(e.Message);
+				StatusPrint(2, "フォルダを読み込めませんでした：" + dirPath + "\r\n" + e.Message);
 			}
 		}
 

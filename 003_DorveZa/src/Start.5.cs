@@ -223,7 +223,7 @@ namespace DorveZa
                                         fe.movieFileSec = -1;
                                         FileStream fs= new System.IO.FileStream(movefile, FileMode.Open,
                                             FileAccess.Read, FileShare.Read);
-                                        fe.movieFileSize = (int)fs.Length;
+                                        fe.movieFileSize = fs.Length;
                                         fs.Close();
                                         
                                         DataRow aRow = dtMerge.NewRow();
@@ -281,6 +281,12 @@ namespace DorveZa
                 for ( int i=0; i<dtMerge.Rows.Count; ++i ) {
                     if ( (showUploadLonly == true) && (bool)dtMerge.Rows[i]["ColUpload"] == false ) {
                         // check が ofの場合は、アップロードリストからも削除
+                        if ( dtMerge.Rows[i]["ColUcThumb"] != System.DBNull.Value ) {
+                            UcThumb ucLine = (UcThumb)dtMerge.Rows[i]["ColUcThumb"];
+                            pnlMerge.Controls.Remove(ucLine);
+                            ucLine.CloseFiles();
+                            ucLine.Dispose();
+                        }
                         dtMerge.Rows.RemoveAt(i);
                         --i;
                     }
@@ -537,7 +543,8 @@ namespace DorveZa
                         dtDirName.Rows.Remove(dr);
 
                     }
-                } catch {
+                } catch (Exception er) {
+                    StatusPrint(2, RM.l.GetString("START_SM_DEL_ERR")+er.Message);
                 }
                 refreshFolders(0);
             }

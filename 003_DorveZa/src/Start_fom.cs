@@ -181,13 +181,22 @@ namespace DorveZa
 			}
 		}
 
+		//ファイルが作業フォルダのアルバムフォルダ(ALBUM*)内に収まるか
+		public static bool isInsideAlbumFolder(string fname){
+			try{
+				return Path.GetFullPath(fname).StartsWith(Path.GetFullPath("ALBUM"), StringComparison.Ordinal);
+			}catch( Exception ){
+				return false;
+			}
+		}
+
 		//Uploadを許可しているか
 		private bool doPermitUpload(string fname){
 			//ネット公開要求は、常に受諾
 			if( fname=="ama-upload.xml" ) return true;
 
-			//アルバムファイルのダウンロードは常に受諾
-			if( fname.StartsWith("ALBUM")) return true;
+			//アルバムフォルダ内のファイルのダウンロードは常に受諾
+			if( fname.StartsWith("ALBUM") && isInsideAlbumFolder(fname) ) return true;
 
 			//現在公開中のファイルかチェック
 			foreach( DataRow dr in uUpload.dtFile.Rows ){
@@ -302,38 +311,41 @@ namespace DorveZa
 			}
 			
 			this.p2pSema4.AcquireWriterLock(-1); 
-			//選択内容保存
-			string nickName="";
-			for(int i=0;i<dtOnline.Rows.Count;i++){
-				if( this.dgOnline.IsSelected(i) ){
-					nickName=(string)dgOnline[i,3];
-					break;
+			try{
+				//選択内容保存
+				string nickName="";
+				for(int i=0;i<dtOnline.Rows.Count;i++){
+					if( this.dgOnline.IsSelected(i) ){
+						nickName=(string)dgOnline[i,3];
+						break;
+					}
 				}
-			}
-			//リストをクリアし結果を入れる
-			///////////////////
-			dtOnline.Clear();
-			if( doUpdateList ){
-				ReadOnlineFile();
-			}
+				//リストをクリアし結果を入れる
+				///////////////////
+				dtOnline.Clear();
+				if( doUpdateList ){
+					ReadOnlineFile();
+				}
 			
-			///////////////////
-			this.RefreshOnlineList();
+				///////////////////
+				this.RefreshOnlineList();
 			
-			this.AccessOnlineSub(doUpdateList);
+				this.AccessOnlineSub(doUpdateList);
 
-			if( doUpdateList ){
-				this.WriteOnlineFile();
-			}
-			
-			//再選択
-			for(int i=0;i<dtOnline.Rows.Count;i++){
-				if( nickName == (string)dgOnline[i,3] ){
-					this.dgOnline.Select(i);
-					break;
+				if( doUpdateList ){
+					this.WriteOnlineFile();
 				}
+			
+				//再選択
+				for(int i=0;i<dtOnline.Rows.Count;i++){
+					if( nickName == (string)dgOnline[i,3] ){
+						this.dgOnline.Select(i);
+						break;
+					}
+				}
+			}finally{
+				this.p2pSema4.ReleaseWriterLock(); 
 			}
-			this.p2pSema4.ReleaseWriterLock(); 
 
 		}
 
@@ -470,10 +482,14 @@ namespace DorveZa
 						}
 						showMergeList( false );
 						//次のファイルのアンマウント処理
-						if( dtMergeView[i]["ColUcThumb"] != DBNull.Value ){
+						if( i<dtMergeView.Count && dtMergeView[i]["ColUcThumb"] != DBNull.Value ){
 							//ここでの処理はキー用のフォーカスを行っているだけ
 							UcThumb	wUcThumb=(UcThumb)dtMergeView[i]["ColUcThumb"];
 							wUcThumb.pictureBox8.Focus();
+						}
+						//削除した行が(登録済として)再表示されない時は、次のファイルがこの位置に詰まる
+						if( i>=dtMergeView.Count || (string)dtMergeView[i]["ColMovieFile"]!=fEval.movieFile ){
+							i--;
 						}
 					}
 					this.Refresh();
@@ -649,7 +665,7 @@ namespace DorveZa
 						tcP2P.SelectedTab = tp;
 						UcP2P	curUcP2P=(UcP2P)tp.Controls[0];
 						if(curUcP2P.numDnQInP2P!=0 ){
-							break;
+							return;
 						}else{
 							delP2PTab();
 							break;
@@ -685,9 +701,10 @@ namespace DorveZa
 					try{
 						this.p2pSema4.AcquireWriterLock(-1); 
 						wUcP2P.updateList(isOnline);
-						this.p2pSema4.ReleaseWriterLock();
 					}catch( Exception ex ){
 						MessageBox.Show( ex.ToString() + ":エラーしました。", null, MessageBoxButtons.OK, MessageBoxIcon.Error );
+					}finally{
+						this.p2pSema4.ReleaseWriterLock();
 					}
 				}
 			}

@@ -315,6 +315,8 @@ namespace DorveZa
 				{
 					// データセットからも削除
 					dtList.Rows.RemoveAt(i);
+					plitm.CloseImage();
+					plitm.Dispose();
 					break;
 				}
 			}
@@ -435,12 +437,15 @@ namespace DorveZa
 			}
 			catch (Exception ex)
 			{
-				// On a failed write the partial file is closed and deleted.
+				// On a failed write the partial file is closed and deleted, and the list stays
+				// unsaved.
 				if (sw != null) ((TextWriter)sw).Close();
 				File.Delete(fullpath);
+				MessageBox.Show(ex + ":プレイリストの書き込みが出来ません。", null, MessageBoxButtons.OK, MessageBoxIcon.Stop);
+				return;
 			}
 
-			// The title and the saved flag change even when the write failed.
+			// The title and the saved flag change only once the write succeeded.
 			this.Text = "プレイリスト - " + saveFl;
 			didModify = false;
 		}
@@ -483,14 +488,19 @@ namespace DorveZa
 				objItem = (PlayListItem[])xs1.Deserialize(fs);
 				fs.Close();
 			}
-			catch
+			catch (Exception ex)
 			{
-				MessageBox.Show("" + e + ":設定ファイルの読み込みが出来ません。", null, MessageBoxButtons.OK, MessageBoxIcon.Stop);
+				MessageBox.Show("" + ex + ":設定ファイルの読み込みが出来ません。", null, MessageBoxButtons.OK, MessageBoxIcon.Stop);
 				if (fs != null) fs.Close();
 				return;
 			}
 
-			// The old rows are cleared before the loaded items are added.
+			// The old rows are cleared, their items released, before the loaded items are added.
+			for (int i = 0; i < dtList.Rows.Count; i++)
+			{
+				((UcPlItem)dtList.Rows[i]["dcPlItem"]).CloseImage();
+				((UcPlItem)dtList.Rows[i]["dcPlItem"]).Dispose();
+			}
 			dtList.Clear();
 
 			for (int i = 0; i < objItem.Length; i++)
@@ -504,6 +514,7 @@ namespace DorveZa
 
 			updateList();
 			this.Text = "プレイリスト - " + saveFl;
+			didModify = false; // 開いたままのリストは保存済
 		}
 
 		/// <summary>

@@ -299,6 +299,7 @@ namespace DorveZa
 					if ((string)dr[4] != dt.ToString())
 					{
 						FileEval fe = FileEval.ReadFileEval(file);
+						if (fe == null) continue; // 読めない登録情報は消えたファイルと同じ扱い
 						dr[0] = name;
 						dr[1] = fe.movieFile;
 						dr[2] = fe.movieFileSize;
@@ -319,6 +320,7 @@ namespace DorveZa
 				else
 				{
 					FileEval fe = FileEval.ReadFileEval(file);
+					if (fe == null) continue; // 読めない登録情報は載せない
 					object[] nr = new object[]{
 												  name,
 												  fe.movieFile,

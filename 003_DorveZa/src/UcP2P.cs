@@ -304,6 +304,8 @@ namespace DorveZa
 			startFrm.StatusPrint(0,"P2Pメンバー`" + nickName + "`のサムネイルをＤＬ＆表示します。");
 			cbThumb.SelectedIndex = config.thumbFormatP2P;
 			cbSort.SelectedIndex = config.sortTypeP2P;
+			cbSort.SelectedIndexChanged -= new System.EventHandler(this.cbSort_SelectedIndexChanged);
+			cbThumb.SelectedIndexChanged -= new System.EventHandler(this.cbThumb_SelectedIndexChanged);
 			cbSort.SelectedIndexChanged += new System.EventHandler(this.cbSort_SelectedIndexChanged);
 			cbThumb.SelectedIndexChanged += new System.EventHandler(this.cbThumb_SelectedIndexChanged);
 

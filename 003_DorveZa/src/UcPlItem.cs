@@ -26,11 +26,11 @@ namespace DorveZa
 		Start startFrm=null;
 
 		/// <summary>
-		/// "N" gives two decimals for the current culture, which are cut off; 1234567 becomes
-		/// "1,234,567.00" and then "1,234,567". This assumes two decimal digits.
+		/// "N2" gives two decimals whatever the culture, which are cut off; 1234567 becomes
+		/// "1,234,567.00" and then "1,234,567".
 		/// </summary>
 		private string getMovieSize(ulong fsize){
-			string work1=fsize.ToString("N");
+			string work1=fsize.ToString("N2");
 			work1=work1.Substring(0,work1.Length-3);
 			return(work1);
 		}
@@ -334,23 +334,26 @@ namespace DorveZa
 					p.StartInfo.WindowStyle=System.Diagnostics.ProcessWindowStyle.Hidden;
 					p.StartInfo.RedirectStandardInput=false;
 					p.StartInfo.RedirectStandardOutput = false;
-					// A failed start is ignored with no message, and the link is still marked
-					// visited.
+					// A failed start is reported, and the link is marked visited only after a start.
 					try{
 						p.Start();
-					}catch{
+					}catch(Exception ex){
+						startFrm.StatusPrint(2, ex.Message+"："+startFrm.config.extViewer);
+						return;
+					}finally{
+						p.Dispose();
 					}
 					lnkMovieFile.LinkVisited=true;
 				}else{
 					PictureBox[] pbxArry=new PictureBox[fe.nImgs];
 					for(int j=0;j<fe.nImgs;j++){
 						pbxArry[j]=new PictureBox();
-						if(File.Exists(getCaptImgPath(j))){
+						if(File.Exists(getCaptImgPath(j)) && !startFrm.config.isSeparateWmp){
 							pbxArry[j].Image=Image.FromFile(getCaptImgPath(j));
 						}
 					}
-					// When a separate player is configured, nothing is played here, and the
-					// capture images just loaded are left unused.
+					// When a separate player is configured, nothing is played here, so the capture
+					// images are not loaded.
 					if(!startFrm.config.isSeparateWmp){
 						WMCtrl mWnd=startFrm.getWMCtrl();
 						mWnd.clientPbx=pbxArry;

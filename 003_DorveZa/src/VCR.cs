@@ -53,6 +53,7 @@ namespace DorveZa
 		public bool Prepare (string title, double startPos)
 		{
             Console.WriteLine ("Play: {0}", title);
+            if (mediaPlayer != null) Marshal.ReleaseComObject(mediaPlayer); // 前のプレイヤーを解放
             mediaPlayer = null;
             try
             {
@@ -76,6 +77,7 @@ namespace DorveZa
                 Console.WriteLine (ex.ToString ());
                 mediaPlayer = null;
    	            StartMediaPlayer ();
+                return false;
             }
             return true;
 		}

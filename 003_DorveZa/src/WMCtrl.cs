@@ -32,6 +32,7 @@ namespace DorveZa
 
 		private bool 	isPlaying      		 = true;
 		private bool    didChangeEval  		 = false;
+		private ToolTip tt                   = null;
 		private int     tmWatchCommandSec    = 1;
 		private int     baseSmallSpeed 	  	 = 0;
 		private int     baseLargeSpeed 	  	 = 0;
@@ -381,7 +382,8 @@ namespace DorveZa
 					speedLevel--;
 				setSpeed();
 
-				ToolTip tt  = new ToolTip();
+				if (tt != null) tt.Dispose(); // 前の動画のツールチップ
+				tt  = new ToolTip();
 				tt.ShowAlways          = true;
 				tt.AutoPopDelay        = 30000;
 				tt.SetToolTip(btnPause, RM.l.GetString("WC_TT_BTNPAUSE"));

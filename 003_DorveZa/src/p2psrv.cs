@@ -137,10 +137,14 @@ namespace DorveZa {
             try {
                 Console.WriteLine("SVR:{1} is opening {0}", fname, nickname);
                 if (nickname.StartsWith("tsみんな")){
-                    // THIS IS room image
-                    fs = new FileStream(fname, System.IO.FileMode.Open,
-                                        FileAccess.Read, FileShare.Read);
-                    fileSize = fs.Length;
+                    // THIS IS room image (アルバムフォルダ内に限る)
+                    if (Start.isInsideAlbumFolder(fname)) {
+                        fs = new FileStream(fname, System.IO.FileMode.Open,
+                                            FileAccess.Read, FileShare.Read);
+                        fileSize = fs.Length;
+                    } else {
+                        fileSize = -3; // 公開していない
+                    }
                 } else {
                     if (typ == "0") {
                         aret = RefreshUpVal(startFrm, nickname, fname);
@@ -161,52 +165,54 @@ namespace DorveZa {
                 fileSize = -1;
             }
     
-            comm.SendString(fileSize.ToString());
-            if (fileSize < 0){
-                comm.ReceiveString();
-                comm.ReceiveString();
-                comm.SendString("0"); 
-                comm.Close();
-            } else {
+            // 途中で相手が切断しても、接続とファイルを閉じ、Upload数を戻す
+            try {
+                comm.SendString(fileSize.ToString());
+                if (fileSize < 0){
+                    comm.ReceiveString();
+                    comm.ReceiveString();
+                    comm.SendString("0"); 
+                } else {
 
-                // receive file postion to be read in
-                try {
-                    // get pos and nBytes
-                    string msg = comm.ReceiveString();
-                    long offset = Convert.ToInt32(msg);
-                    msg = comm.ReceiveString();
-                    long bytesToRead = Convert.ToInt32(msg);
+                    // receive file postion to be read in
+                    try {
+                        // get pos and nBytes
+                        string msg = comm.ReceiveString();
+                        long offset = Convert.ToInt64(msg);
+                        msg = comm.ReceiveString();
+                        long bytesToRead = Convert.ToInt64(msg);
 
-                    if (0 <= offset && offset < fileSize && (offset + bytesToRead) <= fileSize){
+                        if (0 <= offset && offset < fileSize && (offset + bytesToRead) <= fileSize){
 
-                        // send length
-                        comm.SendString(bytesToRead.ToString());
+                            // send length
+                            comm.SendString(bytesToRead.ToString());
 
-                        fs.Position = offset;
-                        long totalByteRead = 0;
+                            fs.Position = offset;
+                            long totalByteRead = 0;
 
-                        byte[] buff = new byte[65536]; // read seq
-                        while (totalByteRead < bytesToRead){
-                            int reqBytes = (int)((bytesToRead - totalByteRead) > buff.Length 
-                                                         ? buff.Length : bytesToRead-totalByteRead);
-                            fs.Read(buff, 0, reqBytes);
-                            comm.SendBytes(buff, reqBytes);
-                            totalByteRead += reqBytes;
-                            System.Threading.Thread.Sleep(20);
+                            byte[] buff = new byte[65536]; // read seq
+                            while (totalByteRead < bytesToRead){
+                                int reqBytes = (int)((bytesToRead - totalByteRead) > buff.Length 
+                                                             ? buff.Length : bytesToRead-totalByteRead);
+                                fs.Read(buff, 0, reqBytes);
+                                comm.SendBytes(buff, reqBytes);
+                                totalByteRead += reqBytes;
+                                System.Threading.Thread.Sleep(20);
+                            }
+                        } else {
+                            comm.SendString("-1");
                         }
-                    } else {
-                        comm.SendString("-1");
-                    }
-                } catch {; /* nop */ }
+                    } catch {; /* nop */ }
+                }
+            } finally {
                 comm.Close();
-            }
-            
-            if (fs != null){
-                fs.Close();
-            }
+                if (fs != null){
+                    fs.Close();
+                }
 
-            if (! nickname.StartsWith("tsみんな") && typ == "1"){
-                RefreshUpVal(startFrm, -1, nickname, fname);
+                if (! nickname.StartsWith("tsみんな") && typ == "1"){
+                    RefreshUpVal(startFrm, -1, nickname, fname);
+                }
             }
         }
 
@@ -225,9 +231,12 @@ namespace DorveZa {
                     CheckDestResp(comm);
                 } else if (cmdnum == 2){
                     GetFileResp(comm, ap.startFrm);
+                } else {
+                    comm.Close();
                 }
             }catch (Exception  e) {
                 Console.WriteLine(e.ToString()); 
+                comm.Close();
             }
         }
 

@@ -65,17 +65,21 @@ namespace DorveZa.Tests
 		{
 			using (AppHost h = new AppHost())
 			{
-				string dvd = MakeDvd(h, 4, 8);
+				string dvd = MakeDvd(h, 8, 8);
 				Start s = h.Open();
 				AppHost.Drop(s, "tbDrag", dvd);
-				string xml = TitleXmls(h)[1];
-				FileEval fe = FileEval.ReadFileEval(xml);
+				string xml1 = TitleXmls(h)[0], xml = TitleXmls(h)[1];
+				FileEval fe1 = FileEval.ReadFileEval(xml1), fe = FileEval.ReadFileEval(xml);
 
-				// As a row's click does.
+				// As a row's click does; an entry without its rating record first turns rating and comment off.
 				DvdView dv = s.getDvdView();
 				dv.startFrm = s;
+				ListBox level = AppHost.Field<ListBox>(dv, "lbLevel");
+				dv.setMovie(s.FileExistWithReplaceString(fe1.movieFile), fe1.movieFile, fe1.movieFileSec, 0, false, xml1 + ".gone");
+				Assert.False(level.Enabled);
 				dv.setMovie(s.FileExistWithReplaceString(fe.movieFile), fe.movieFile, fe.movieFileSec, 0, false, xml);
 				Assert.Equal(2, AppHost.Field<int>(dv, "title"));
+				Assert.True(level.Enabled && AppHost.Field<TextBox>(dv, "tbComment").Enabled);
 				dv.Show();
 				dv.startMovie();
 				TrackBar pos = AppHost.Field<TrackBar>(dv, "tbPos");
@@ -87,9 +91,16 @@ namespace DorveZa.Tests
 				AppHost.Pump(1500);
 				Assert.Equal(paused, pos.Value);
 
-				AppHost.Field<ListBox>(dv, "lbLevel").SelectedIndex = 4;
+				// the next entry started after the pause plays on through a seek
+				dv.setMovie(s.FileExistWithReplaceString(fe1.movieFile), fe1.movieFile, fe1.movieFileSec, 0, false, xml1);
+				dv.startMovie();
+				pos.Value = 1;
+				AppHost.Call(dv, "tbPos_Scroll", null, EventArgs.Empty);
+				Assert.True(AppHost.Until(delegate { return pos.Value >= 3; }, 5000));
+
+				level.SelectedIndex = 4;
 				dv.Close();
-				Assert.Equal(4, FileEval.ReadFileEval(xml).level);
+				Assert.Equal(4, FileEval.ReadFileEval(xml1).level);
 			}
 		}
 	}

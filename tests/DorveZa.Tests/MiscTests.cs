@@ -54,12 +54,15 @@ namespace DorveZa.Tests
 				SelectFolder(s);
 				F<ComboBox>(s, "cbSort").SelectedIndex = 1; // file name order
 				string seen = "";
+				bool kept = false;	// an image shown before a step is still held open
 				Answer<ImgView>(h, F<Button>(s, "btnImgView").PerformClick, v => {
 					TrackBar tb = F<TrackBar>(v, "tbChange");
 					for (int i = tb.Minimum; i <= tb.Maximum; i++)
 					{
+						Image before = F<PictureBox>(v, "pbxImg").Image;
 						tb.Value = i;
 						AppHost.Call(v, "tbChange_Scroll", tb, EventArgs.Empty);
+						try { kept |= before.Width > 0; } catch (ArgumentException) { }
 						Color c = ((Bitmap)F<PictureBox>(v, "pbxImg").Image).GetPixel(16, 12);
 						seen += F<LinkLabel>(v, "lnkMovieFile").Text + (c.R > 200 ? " red " : c.B > 200 ? " blue " : " ? ") + F<Label>(v, "lblOrder").Text + "|";
 					}
@@ -68,6 +71,7 @@ namespace DorveZa.Tests
 					v.Close();
 				});
 				Assert.Equal("a.mpg red 1/2 , 1/3|a.mpg red 1/2 , 2/3|a.mpg red 1/2 , 3/3|b.mpg blue 2/2 , 1/2|b.mpg blue 2/2 , 2/2|", seen);
+				Assert.False(kept);
 				string albumDir = A_MV_ALBUM.getAlbumFolder(h.Path2("mv", "b.mpg"));
 				FileEval b = FileEval.ReadFileEval(Path.Combine(albumDir, "b.xml"));
 				Assert.Equal(4, b.level);

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -168,13 +170,13 @@ namespace DorveZa.Tests
 		}
 
 		/// <summary>A get-file request as P2PComm.GetFile starts it; returns the size the server answers.</summary>
-		static string Ask(P2PComm c, string typ, string file)
+		static string Ask(P2PComm c, string typ, string file, string nick = "me")
 		{
 			c.SendCmdNum(2);
 			c.RecvCmdNum();
 			c.SendString(typ);
 			c.SendString(file);
-			c.SendString("me");
+			c.SendString(nick);
 			return c.ReceiveString();
 		}
 
@@ -252,6 +254,12 @@ namespace DorveZa.Tests
 			r = Connect();
 			Assert.Equal("-3", Ask(r, "0", p.B));	// not published: refused
 			r.Close();
+			r = Connect();
+			Assert.Equal("-3", Ask(r, "0", Path.Combine("ALBUM-001", "..", "mv", "b.mpg")));	// album files only inside the album
+			r.Close();
+			r = Connect();
+			Assert.Equal("-3", Ask(r, "0", p.B, "tsみんな"));	// so is the room image
+			r.Close();
 			List<P2PComm> held = new List<P2PComm>();
 			try
 			{
@@ -268,6 +276,75 @@ namespace DorveZa.Tests
 			{
 				foreach (P2PComm h in held)
 					h.Close();
+			}
+		}
+
+		[Fact]
+		public void GetFileGivesUpOnASilentPeerAndResumesALongerPartialFile()
+		{
+			// a peer that takes the connection and sends nothing: the request ends after the timeout
+			TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+			silent.Start();
+			P2PComm c = new P2PComm();
+			Assert.True(c.Connect("127.0.0.1", ((IPEndPoint)silent.LocalEndpoint).Port, 1));
+			int ret = 0;
+			Thread t = new Thread(delegate () { ret = c.GetFile("me", "x.mpg", Path.Combine(p.Dir, "x.mpg")); });
+			t.IsBackground = true;
+			t.Start();
+			Assert.True(t.Join(10000));
+			Assert.Equal(-1, ret);
+			c.Close();
+			silent.Stop();
+
+			// a partial file longer than the movie: its blocks but the last one stay, the rest comes
+			// from the peer and the old tail is cut
+			Environment.CurrentDirectory = p.Dir;
+			byte[] a = File.ReadAllBytes(p.A);
+			string part = Path.Combine(p.Dir, "part.mpg");
+			File.WriteAllBytes(part, new byte[a.Length + 1000]);
+			int offset = ((a.Length + 1000) / 65536 - 1) * 65536;
+			Assert.True(offset > 0);
+			P2PComm r = Connect();
+			Assert.Equal(0, r.GetFile("me", p.A, part));
+			r.Close();
+			byte[] got = File.ReadAllBytes(part);
+			Assert.Equal(a.Length, got.Length);
+			Assert.Equal(new byte[offset], got.Take(offset));
+			Assert.Equal(a.Skip(offset), got.Skip(offset));
+		}
+
+		[Fact]
+		public void PeerListErrorsLeaveTheListLockFree()
+		{
+			using (AppHost h = new AppHost())
+			{
+				Start s = h.Open();
+				ConfigData config = Config(s);
+				config.nickName = "me";
+				config.isNetConnected = true;	// behind the refused login
+				ReaderWriterLock sema = AppHost.Field<ReaderWriterLock>(s, "p2pSema4");
+				DataTable online = AppHost.Field<DataTable>(s, "dtOnline");
+				DataRow r = online.NewRow();
+				r["ColNickName"] = "peer";
+				r["ColIP"] = "127.0.0.1";
+				r["ColIsOl"] = 0;	// offline: nothing is asked of it
+				online.Rows.Add(r);
+
+				// the peer's tab fails to build (a saved thumbnail setting out of range): shown, lock freed
+				config.thumbFormatP2P = 99;
+				s.SelectP2P("peer", true);
+				Assert.Contains(h.Dialogs, d => d.Contains(":エラーしました。"));
+				Assert.False(sema.IsWriterLockHeld);
+
+				// the saved online list names a member outside the P2P folder: the refresh fails, lock freed
+				r = online.NewRow();
+				r["ColNickName"] = "..";
+				r["ColIsOl"] = 0;
+				online.Rows.Add(r);
+				s.WriteOnlineFile();
+				config.currentUploads = 1;
+				Assert.ThrowsAny<Exception>(() => s.AccessOnline(true));
+				Assert.False(sema.IsWriterLockHeld);
 			}
 		}
 

@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
@@ -49,6 +50,56 @@ namespace DorveZa.Tests
 					// frames at other positions differ (the test source changes over time)
 					Assert.NotEqual(File.ReadAllBytes(Path.Combine(album, body + "00.jpg")), File.ReadAllBytes(Path.Combine(album, body + "02.jpg")));
 				}
+			}
+		}
+
+		[Fact]
+		public void BatchWithoutTheCaptureWindowSettingGoesOnPastAMovieThatIsGone()
+		{
+			using (AppHost h = new AppHost())
+			{
+				Start s = h.Open();
+				AppHost.Field<ConfigData>(s, "config").showCaptWindow = false;
+				string dir = h.Path2("movies");
+				foreach (string m in new string[] { "a", "b", "c" })
+					AppHost.MakeMovie(Path.Combine(dir, m + ".mpg"), 1);
+				h.Answer = DialogResult.No;	// the folder is listed, the batch not yet run
+				AppHost.Drop(s, "tbDrag", dir);
+				AppHost.Field<DataGrid>(s, "dgLocalFolder").Select(0);
+				s.showMergeList();
+				File.Delete(Path.Combine(dir, "a.mpg"));
+
+				h.Answer = DialogResult.Yes;
+				AppHost.Call(s, "btnCaptAll_Click", null, EventArgs.Empty);
+
+				string album = Path.Combine("ALBUM-001", dir.TrimStart('/'));
+				Assert.True(File.Exists(Path.Combine(album, "b.xml")));
+				Assert.True(File.Exists(Path.Combine(album, "c.xml")));
+			}
+		}
+
+		[Fact]
+		public void DroppedTreeGoesOnPastAFolderThatCannotBeRegistered()
+		{
+			using (AppHost h = new AppHost())
+			{
+				Start s = h.Open();
+				AppHost.Field<ConfigData>(s, "config").searchRecursive = true;
+				h.Answer = DialogResult.No;	// folder entries only, no batch
+				// in each tree one of x and y is blocked (a file where its album folder goes), so
+				// whichever the listing gives first, one tree has a folder to go on to
+				foreach (string tree in new string[] { "t1", "t2" })
+				{
+					foreach (string d in new string[] { "x", "y" })
+						AppHost.MakeMovie(h.Path2(tree, d, "m.mpg"), 1);
+					string blocked = h.Path2("ALBUM-001", h.Path2(tree, tree == "t1" ? "x" : "y").TrimStart('/'));
+					Directory.CreateDirectory(Path.GetDirectoryName(blocked));
+					File.WriteAllText(blocked, "");
+					AppHost.Drop(s, "tbDrag", h.Path2(tree));
+				}
+				Assert.True(File.Exists(h.Path2("ALBUM-001", h.Path2("t1", "y").TrimStart('/'), "ama-folder.xml")));
+				Assert.True(File.Exists(h.Path2("ALBUM-001", h.Path2("t2", "x").TrimStart('/'), "ama-folder.xml")));
+				Assert.Contains("フォルダを登録できませんでした：" + h.Path2("t1", "x"), AppHost.Field<TextBox>(s, "tbDrag").Text);
 			}
 		}
 

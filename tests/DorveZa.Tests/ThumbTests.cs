@@ -93,6 +93,32 @@ namespace DorveZa.Tests
 		}
 
 		[Fact]
+		public void BrowseKeepsAFolderWithUnreadableEntriesAndSizesAMovieOver2GB()
+		{
+			using (AppHost h = new AppHost())
+			{
+				string alb = MakeAlbum(h);
+				File.WriteAllText(Path.Combine(alb, "broken.xml"), "not an entry");
+				using (FileStream big = File.Create(h.Path2("movies", "huge.mpg")))
+					big.SetLength(3L << 30);	// sparse
+				Start s = h.Open();
+				DataTable dirs = AppHost.Field<DataTable>(s, "dtDirName");
+				Assert.Equal(3, (int)dirs.Rows[0]["ColNFiles"]);
+				// a listed entry that turns unreadable drops out at the next refresh
+				File.WriteAllText(Path.Combine(alb, "beta.xml"), "not an entry");
+				File.SetLastWriteTime(Path.Combine(alb, "beta.xml"), DateTime.Now.AddMinutes(1));
+				s.refreshFolders(0);
+				Assert.Equal(2, (int)dirs.Rows[0]["ColNFiles"]);
+
+				AppHost.Field<CheckBox>(s, "cbxShowUnreg").Checked = true;
+				AppHost.Field<ComboBox>(s, "cbSort").SelectedIndex = 2;	// largest first
+				SelectFolder(s);
+				Assert.Equal("huge alpha beta delta gamma ", Names(s));	// beta now unregistered
+				Assert.StartsWith((3L << 30).ToString("N0"), AppHost.Field<Label>(Rows(s)[0], "lblAttr").Text);
+			}
+		}
+
+		[Fact]
 		public void RowEditsReachTheXmlAndTheList()
 		{
 			using (AppHost h = new AppHost())
