@@ -316,7 +316,6 @@ namespace DorveZa
 					// データセットからも削除
 					dtList.Rows.RemoveAt(i);
 					plitm.CloseImage();
-					plitm.Dispose();
 					break;
 				}
 			}
