@@ -3,10 +3,10 @@ namespace MediaPlayer {
     using System.Runtime.CompilerServices;
     using System;
 
-    [TypeLibType(4112)]
+    [TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDispatchable)]
     [ComImport()]
     [Guid("2D3A4C40-E711-11D0-94AB-0080C74C7E95")]
-    [InterfaceType(2)]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface _MediaPlayerEvents {
         
         [DispId(1505)]
