@@ -66,9 +66,7 @@ namespace MSWEBDVDLib {
             // the container comes back through interop as an exception, which propagates out of
             // the calling add after its finally block releases the lock.
             m_ConnectionPointContainer.FindConnectionPoint(ref g, out tmp);
-            // The out value already has this type, so the cast only restates it before the shared
-            // field takes the result.
-            m_ConnectionPoint = ((System.Runtime.InteropServices.UCOMIConnectionPoint)(tmp));
+            m_ConnectionPoint = tmp;
             // A new list is created on every Init, so after a full reset the earlier list object
             // (already nulled) is never reused.
             m_aEventSinkHelpers = new System.Collections.ArrayList();
@@ -139,10 +137,9 @@ namespace MSWEBDVDLib {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     // The null test skips sinks that serve other events, whose ready-state field
                     // was never set. Delegate Equals compares target and method, so a newly built
-                    // delegate for the same method on the same object still matches. The trailing
-                    // "&& true" does not change the result.
+                    // delegate for the same method on the same object still matches.
                     if (((sink.m_ReadyStateChangeDelegate != null) 
-                                && (sink.m_ReadyStateChangeDelegate.Equals(handler) && true))) {
+                                && sink.m_ReadyStateChangeDelegate.Equals(handler))) {
                         // The entry leaves the list before Unadvise is called, so an exception
                         // from Unadvise still leaves the list without that cookie.
                         m_aEventSinkHelpers.RemoveAt(index);
@@ -211,7 +208,7 @@ namespace MSWEBDVDLib {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     // Sinks for other events have a null overlay field and are skipped here.
                     if (((sink.m_UpdateOverlayDelegate != null) 
-                                && (sink.m_UpdateOverlayDelegate.Equals(handler) && true))) {
+                                && sink.m_UpdateOverlayDelegate.Equals(handler))) {
                         m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(sink.m_dwCookie);
                         // A pre-removal count of 1 means the list has just become empty.
@@ -267,7 +264,7 @@ namespace MSWEBDVDLib {
                     // Only sinks created by add_PlayPrevChapter have this field set, so entries
                     // for other events are never removed here.
                     if (((sink.m_PlayPrevChapterDelegate != null) 
-                                && (sink.m_PlayPrevChapterDelegate.Equals(handler) && true))) {
+                                && sink.m_PlayPrevChapterDelegate.Equals(handler))) {
                         m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(sink.m_dwCookie);
                         // Resets the shared state only when this removal took the list from one
@@ -323,7 +320,7 @@ namespace MSWEBDVDLib {
                 index = (index + 1)) {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sink.m_PlayTitleDelegate != null) 
-                                && (sink.m_PlayTitleDelegate.Equals(handler) && true))) {
+                                && sink.m_PlayTitleDelegate.Equals(handler))) {
                         // The list shrinks before the COM call, keeping the list and the live
                         // cookies in step.
                         m_aEventSinkHelpers.RemoveAt(index);
@@ -381,7 +378,7 @@ namespace MSWEBDVDLib {
                 index = (index + 1)) {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sink.m_ReturnFromSubmenuDelegate != null) 
-                                && (sink.m_ReturnFromSubmenuDelegate.Equals(handler) && true))) {
+                                && sink.m_ReturnFromSubmenuDelegate.Equals(handler))) {
                         // Removing by index is valid because the loop stops right after it.
                         m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(sink.m_dwCookie);
@@ -435,7 +432,7 @@ namespace MSWEBDVDLib {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     // Sinks for other events have a null stop field and fail this test.
                     if (((sink.m_StopDelegate != null) 
-                                && (sink.m_StopDelegate.Equals(handler) && true))) {
+                                && sink.m_StopDelegate.Equals(handler))) {
                         m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(sink.m_dwCookie);
                         // If two stop handlers were subscribed, the first removal sees a count of
@@ -491,7 +488,7 @@ namespace MSWEBDVDLib {
                 index = (index + 1)) {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sink.m_PlayNextChapterDelegate != null) 
-                                && (sink.m_PlayNextChapterDelegate.Equals(handler) && true))) {
+                                && sink.m_PlayNextChapterDelegate.Equals(handler))) {
                         // RemoveAt comes before Unadvise, as in every remove method here.
                         m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(sink.m_dwCookie);
@@ -545,7 +542,7 @@ namespace MSWEBDVDLib {
                 index = (index + 1)) {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sink.m_ReplayChapterDelegate != null) 
-                                && (sink.m_ReplayChapterDelegate.Equals(handler) && true))) {
+                                && sink.m_ReplayChapterDelegate.Equals(handler))) {
                         m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(sink.m_dwCookie);
                         // The pre-removal count decides the reset, so the test means "this was the
@@ -601,7 +598,7 @@ namespace MSWEBDVDLib {
                     // Only the chapter-playback field is compared; sinks created for
                     // PlayChapterInTitle use a different field and never match here.
                     if (((sink.m_PlayChapterDelegate != null) 
-                                && (sink.m_PlayChapterDelegate.Equals(handler) && true))) {
+                                && sink.m_PlayChapterDelegate.Equals(handler))) {
                         m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(sink.m_dwCookie);
                         if ((eventSinkCount <= 1)) {
@@ -653,7 +650,7 @@ namespace MSWEBDVDLib {
                 index = (index + 1)) {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sink.m_PlayChapterInTitleDelegate != null) 
-                                && (sink.m_PlayChapterInTitleDelegate.Equals(handler) && true))) {
+                                && sink.m_PlayChapterInTitleDelegate.Equals(handler))) {
                         m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(sink.m_dwCookie);
                         // A reset here forces the next add of any event to run Init again.
@@ -705,7 +702,7 @@ namespace MSWEBDVDLib {
                 index = (index + 1)) {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sink.m_PlayAtTimeDelegate != null) 
-                                && (sink.m_PlayAtTimeDelegate.Equals(handler) && true))) {
+                                && sink.m_PlayAtTimeDelegate.Equals(handler))) {
                         // With the entry gone from the list, the Unadvise call below ends its COM
                         // subscription.
                         m_aEventSinkHelpers.RemoveAt(index);
@@ -760,7 +757,7 @@ namespace MSWEBDVDLib {
                 index = (index + 1)) {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sink.m_PlayAtTimeInTitleDelegate != null) 
-                                && (sink.m_PlayAtTimeInTitleDelegate.Equals(handler) && true))) {
+                                && sink.m_PlayAtTimeInTitleDelegate.Equals(handler))) {
                         m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(sink.m_dwCookie);
                         // A pre-removal count of 1 means this sink was the only live subscription.
@@ -813,7 +810,7 @@ namespace MSWEBDVDLib {
                 index = (index + 1)) {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sink.m_ChangeCurrentAngleDelegate != null) 
-                                && (sink.m_ChangeCurrentAngleDelegate.Equals(handler) && true))) {
+                                && sink.m_ChangeCurrentAngleDelegate.Equals(handler))) {
                         // Index-based removal stays valid because the loop breaks straight after
                         // it.
                         m_aEventSinkHelpers.RemoveAt(index);
@@ -868,7 +865,7 @@ namespace MSWEBDVDLib {
                 index = (index + 1)) {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sink.m_ChangeCurrentSubpictureStreamDelegate != null) 
-                                && (sink.m_ChangeCurrentSubpictureStreamDelegate.Equals(handler) && true))) {
+                                && sink.m_ChangeCurrentSubpictureStreamDelegate.Equals(handler))) {
                         m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(sink.m_dwCookie);
                         // Clears the shared connection only when the list went from one entry to
@@ -922,7 +919,7 @@ namespace MSWEBDVDLib {
                 index = (index + 1)) {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sink.m_ChangeCurrentAudioStreamDelegate != null) 
-                                && (sink.m_ChangeCurrentAudioStreamDelegate.Equals(handler) && true))) {
+                                && sink.m_ChangeCurrentAudioStreamDelegate.Equals(handler))) {
                         // The list shrinks before the COM call, keeping it in step with the live
                         // cookies.
                         m_aEventSinkHelpers.RemoveAt(index);
@@ -976,7 +973,7 @@ namespace MSWEBDVDLib {
                 index = (index + 1)) {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sink.m_PauseOnDelegate != null) 
-                                && (sink.m_PauseOnDelegate.Equals(handler) && true))) {
+                                && sink.m_PauseOnDelegate.Equals(handler))) {
                         m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(sink.m_dwCookie);
                         // Whether the connection is kept depends on all sinks in the list, not
@@ -1030,7 +1027,7 @@ namespace MSWEBDVDLib {
                 index = (index + 1)) {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sink.m_StillOffDelegate != null) 
-                                && (sink.m_StillOffDelegate.Equals(handler) && true))) {
+                                && sink.m_StillOffDelegate.Equals(handler))) {
                         // Removal by index is followed directly by break, so the stale loop bound
                         // is never used again.
                         m_aEventSinkHelpers.RemoveAt(index);
@@ -1084,7 +1081,7 @@ namespace MSWEBDVDLib {
                 index = (index + 1)) {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sink.m_SelectOrActivatButtonDelegate != null) 
-                                && (sink.m_SelectOrActivatButtonDelegate.Equals(handler) && true))) {
+                                && sink.m_SelectOrActivatButtonDelegate.Equals(handler))) {
                         m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(sink.m_dwCookie);
                         // When this was the last sink, both shared fields are cleared together, so
@@ -1139,7 +1136,7 @@ namespace MSWEBDVDLib {
                 index = (index + 1)) {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sink.m_ResumeDelegate != null) 
-                                && (sink.m_ResumeDelegate.Equals(handler) && true))) {
+                                && sink.m_ResumeDelegate.Equals(handler))) {
                         // The entry is removed before the Unadvise call, as in the other remove
                         // methods.
                         m_aEventSinkHelpers.RemoveAt(index);
@@ -1194,7 +1191,7 @@ namespace MSWEBDVDLib {
                 index = (index + 1)) {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sink.m_ShowMenuDelegate != null) 
-                                && (sink.m_ShowMenuDelegate.Equals(handler) && true))) {
+                                && sink.m_ShowMenuDelegate.Equals(handler))) {
                         m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(sink.m_dwCookie);
                         // The reset applies only when the count read before removal was 1.
@@ -1249,7 +1246,7 @@ namespace MSWEBDVDLib {
                 index = (index + 1)) {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sink.m_PlayBackwardsDelegate != null) 
-                                && (sink.m_PlayBackwardsDelegate.Equals(handler) && true))) {
+                                && sink.m_PlayBackwardsDelegate.Equals(handler))) {
                         m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(sink.m_dwCookie);
                         // A count of 1 before removal means the provider now holds no
@@ -1303,7 +1300,7 @@ namespace MSWEBDVDLib {
                 index = (index + 1)) {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sink.m_PlayForwardsDelegate != null) 
-                                && (sink.m_PlayForwardsDelegate.Equals(handler) && true))) {
+                                && sink.m_PlayForwardsDelegate.Equals(handler))) {
                         // Taking the entry out first keeps the list free of this cookie even if
                         // Unadvise throws.
                         m_aEventSinkHelpers.RemoveAt(index);
@@ -1358,7 +1355,7 @@ namespace MSWEBDVDLib {
                 index = (index + 1)) {
                     MSWEBDVDLib._IMSWebDVD_SinkHelper sink = ((MSWEBDVDLib._IMSWebDVD_SinkHelper)(m_aEventSinkHelpers[index]));
                     if (((sink.m_DVDNotifyDelegate != null) 
-                                && (sink.m_DVDNotifyDelegate.Equals(handler) && true))) {
+                                && sink.m_DVDNotifyDelegate.Equals(handler))) {
                         // The break below keeps the pre-removal loop bound from reaching past the
                         // shortened list.
                         m_aEventSinkHelpers.RemoveAt(index);
