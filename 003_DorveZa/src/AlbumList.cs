@@ -36,8 +36,7 @@ namespace DorveZa
             
 			foreach (string fo in System.IO.Directory.GetDirectories(baseDir, folderSearchPattern)) 
 			{
-				string foo = fo.Substring(2);
-				al.Add(foo);
+				al.Add(fo.Substring(2));
 			}
 		}
 
