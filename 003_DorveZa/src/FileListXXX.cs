@@ -83,9 +83,9 @@ namespace DorveZa
 		public void SelectAlbum(int idx)
 		{
 			//files[idx]:folder¥ALBUM.xml
-			string foLDER = System.IO.Path.GetDirectoryName(files[idx]);
-			foLDER = foLDER.Substring(2);
-			A_MV_ALBUM.albumFolder = foLDER;
+			string folder = System.IO.Path.GetDirectoryName(files[idx]);
+			folder = folder.Substring(2);
+			A_MV_ALBUM.albumFolder = folder;
 		}
 	}
 }
