@@ -669,7 +669,7 @@ namespace DorveZa
 				// Example: totalSec 3600 gives Maximum 3597, TickFrequency 72, and baseSmallSpeed
 				// 9, clamped to 6 and giving a large step of 18. startSec must lie within
 				// 0..Maximum, or the TrackBar setter throws.
-				tbPos.Maximum     = (int)totalSec - 3; // tracBarの上限
+				tbPos.Maximum     = totalSec - 3; // tracBarの上限
 				tbPos.TickFrequency = (int)(tbPos.Maximum / 50.0 + 0.5);
 				tbPos.Value       = startSec;
 
@@ -756,7 +756,7 @@ namespace DorveZa
 		{
 			Console.WriteLine("DvdView_Load");
 			// Clears the disc folder and the change flag each time the form loads.
-			axMSWebDVD1.DVDDirectory = (string)null;
+			axMSWebDVD1.DVDDirectory = null;
 			didChangeEval = false;
 		}
 
