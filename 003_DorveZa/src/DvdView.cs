@@ -424,7 +424,7 @@ namespace DorveZa
 				time_out--;
 				if (time_out < 0) // 登録モード画面に入らない可能性についても常にチェック
 					break;
-				if (skipFirstPlay == true)
+				if (skipFirstPlay)
 					break;
 			}
 
