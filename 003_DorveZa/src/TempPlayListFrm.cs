@@ -438,7 +438,7 @@ namespace DorveZa
 			{
 				// On a failed write the partial file is closed and deleted, and the list stays
 				// unsaved.
-				if (sw != null) ((TextWriter)sw).Close();
+				if (sw != null) sw.Close();
 				File.Delete(fullpath);
 				MessageBox.Show(ex + ":プレイリストの書き込みが出来ません。", null, MessageBoxButtons.OK, MessageBoxIcon.Stop);
 				return;

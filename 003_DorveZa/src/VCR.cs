@@ -147,7 +147,7 @@ namespace DorveZa
         {
  		    MediaPlayer.IMediaPlayer2[] tempMP = new MediaPlayer.IMediaPlayer2[1];
 		    CoCreateInstance (ref MediaPlayerCLSID, null, CLSCTX_LOCAL_SERVER, ref IID_MediaPlayer2, tempMP);
-   	        if ((Object)tempMP[0] != null)
+   	        if (tempMP[0] != null)
             {
        	        mediaPlayer = tempMP[0];
             }
