@@ -380,8 +380,8 @@ namespace DorveZa
 		}
 
 		public void playNextFile(int mode){//mode=0:自動スライド
-			TempPlayListFrm moviePlayerForm=A_MV_ALBUM.getTempPlayListFrm();
-			moviePlayerForm.playFileInList(this, mode);
+			TempPlayListFrm playListFrm=A_MV_ALBUM.getTempPlayListFrm();
+			playListFrm.playFileInList(this, mode);
 		}
 
 		public void playMovie(int mode){//mode=0:自動スライド
@@ -394,19 +394,19 @@ namespace DorveZa
 			}
 		}
 		private void btnDel_Click(object sender, System.EventArgs e) {
-			TempPlayListFrm moviePlayerForm=A_MV_ALBUM.getTempPlayListFrm();
-			moviePlayerForm.removePlayPart(this);
+			TempPlayListFrm playListFrm=A_MV_ALBUM.getTempPlayListFrm();
+			playListFrm.removePlayPart(this);
 		}
 
 		public void setAttr(string cmnt, int lvl, int mvTotalSec, PlayPart pp){
 			// A null pp leaves the item as it is; cmnt, lvl and mvTotalSec are not used.
 			if(pp!=null){
 				this.pp=pp;
-				TempPlayListFrm mpf=A_MV_ALBUM.getTempPlayListFrm();
-				mpf.Refresh();
+				TempPlayListFrm playListFrm=A_MV_ALBUM.getTempPlayListFrm();
+				playListFrm.Refresh();
 				// didModify is set directly because a different update path would run the totals
 				// display.
-				mpf.didModify=true; //総計表示ルーチンが走ってしまうので別に実装
+				playListFrm.didModify=true; //総計表示ルーチンが走ってしまうので別に実装
 			}
 		}
 
