@@ -159,7 +159,7 @@ namespace DorveZa
 				return pia;
 			}
 			set {
-				PlayItem[] pia = (PlayItem[])value;
+				PlayItem[] pia = value;
 				al.Clear();
 				for (int i = 0; i < pia.Length; i++)
 					al.Add(pia[i]);
