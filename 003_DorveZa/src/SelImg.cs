@@ -450,8 +450,7 @@ namespace DorveZa
 				for (col = 0; col < nColumn; col++) {
 					int x = poX + col * (xs + thumbH);
 					int y = poY + row * (ys + thumbV);
-					Point p = new Point(x, y);
-					stordImgAttr[row * nColumn + col + startNo].pbx.Location = p;
+					stordImgAttr[row * nColumn + col + startNo].pbx.Location = new Point(x, y);
 				}
 			}
 		}
