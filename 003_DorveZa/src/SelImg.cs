@@ -614,8 +614,8 @@ namespace DorveZa
 			fev.comment   = tbComment.Text;
 
 			// Hashes the clip through Compare and stores the hash in the description.
-			Compare rv = new Compare(startFrm);
-			fev.hash = rv.getHash(movieFile);
+			Compare cmp = new Compare(startFrm);
+			fev.hash = cmp.getHash(movieFile);
 
 			// A clip not yet registered is marked for upload, and in Normal network mode the first
 			// such save shows a warning.
