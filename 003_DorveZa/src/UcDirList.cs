@@ -199,8 +199,8 @@ namespace DorveZa
 		public bool ReadFile(string xmlPath)
 		{
 			string beforeCurrentDir = Path.GetFullPath(".");
-			string fullRosFolderPath = Path.GetFullPath(Path.GetDirectoryName(xmlPath));
-			relativeFolderPath = fullRosFolderPath.Substring(beforeCurrentDir.Length + 1);
+			string fullFolderPath = Path.GetFullPath(Path.GetDirectoryName(xmlPath));
+			relativeFolderPath = fullFolderPath.Substring(beforeCurrentDir.Length + 1);
 			
 			try
 			{
@@ -243,14 +243,14 @@ namespace DorveZa
 			//全ファイルのチェック
 			for (int i=0; i<dtFile.Rows.Count; i++)
 			{
-				string ettFile = (string)dtFile.Rows[i]["ColAttrFile"];
-				ettFile = fo + System.IO.Path.DirectorySeparatorChar + System.IO.Path.GetFileName(ettFile);
-				if (!System.IO.File.Exists(ettFile))
+				string attrFile = (string)dtFile.Rows[i]["ColAttrFile"];
+				attrFile = fo + System.IO.Path.DirectorySeparatorChar + System.IO.Path.GetFileName(attrFile);
+				if (!System.IO.File.Exists(attrFile))
 				{
 					return false;
 				}
 
-				FileEval fe = FileEval.ReadFileEval(ettFile);
+				FileEval fe = FileEval.ReadFileEval(attrFile);
 				if (fe == null)
 				{
 					return false;
