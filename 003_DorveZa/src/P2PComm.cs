@@ -187,7 +187,7 @@ namespace DorveZa {
             try{
                 SendCmdNum(1);
                 SendString(A_MV_ALBUM.protocolVer);
-                byte d = RecvCmdNum();
+                RecvCmdNum();
                 pVer = this.ReceiveString();
             } catch (ArgumentNullException ane) {
                 Console.WriteLine("ArgumentNullException : {0}",ane.ToString());
