@@ -124,7 +124,7 @@ using System.Text;
       string path;
       path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
       string fname = System.IO.Path.GetFileName(System.Windows.Forms.Application.ExecutablePath).ToLower();
-      if (fname.StartsWith("dorvezap2p") == true){
+      if (fname.StartsWith("dorvezap2p")){
 	path += System.IO.Path.DirectorySeparatorChar + "tsamap.xml";
       } else {
 	path += System.IO.Path.DirectorySeparatorChar + "tsama.xml";
@@ -359,7 +359,7 @@ using System.Text;
 	    UcDirList uDirList = new UcDirList();
 	    uDirList.startFrm = this;
 	    uDirList.ReadFile(dir + System.IO.Path.DirectorySeparatorChar + "ama-folder.xml");
-	    if (uDirList.UpdateCash(dir + System.IO.Path.DirectorySeparatorChar + "ama-folder.xml") == true){
+	    if (uDirList.UpdateCash(dir + System.IO.Path.DirectorySeparatorChar + "ama-folder.xml")){
 	      uDirList.WriteFile(dir + System.IO.Path.DirectorySeparatorChar + "ama-folder.xml");
 	    }
 	    
@@ -432,7 +432,7 @@ using System.Text;
       }
       registeredFolder = "";
       
-      if (config.isNetAccess == true){
+      if (config.isNetAccess){
 	uUpload.WriteFile("ama-upload.xml");
 	dispQueueStatus();
       }
@@ -446,7 +446,7 @@ using System.Text;
       }
       currentRegFiles = totalFilesCount;
       dgLocalFolder.CaptionText = RM.l.GetString("START_DGFOLDER_TEXT") + currentRegFiles;
-      if (config.isNetAccess == true){
+      if (config.isNetAccess){
 	dgLocalFolder.CaptionText += "　P2P公開ファイル数：" + config.currentUploads.ToString();
       }
       if (r != dtDirName.Rows.Count){
