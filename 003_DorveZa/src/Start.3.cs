@@ -462,8 +462,6 @@ using System.Text;
 	this.Refresh();	
 	Thread.Sleep(500);
 	dtDirName.Rows.RemoveAt(r);
-	r--;
-	r++;
       }
       dvDirName.Sort = "ColDirName";
     }
