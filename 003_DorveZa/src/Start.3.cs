@@ -312,8 +312,8 @@ using System.Text;
     public bool GetWMCtrlTopFlag(){
       return config.isWMCtrlTop;
     }
-    public void SetWMCtrlTopFlag(bool flag){
-      config.isWMCtrlTop = flag;
+    public void SetWMCtrlTopFlag(bool isTop){
+      config.isWMCtrlTop = isTop;
     }
 
     public Rectangle GetCaptImgRect(){
@@ -347,8 +347,8 @@ using System.Text;
       config.SelImgY = y;
     }
 
-    private static void startServ(object obj){
-      DorveZa.p2psrv.StartListening((Start)obj);
+    private static void startServ(object startFrm){
+      DorveZa.p2psrv.StartListening((Start)startFrm);
     }
 
     private void searchLocalList(string dirName, UcDirList uUpload){
