@@ -222,7 +222,7 @@ namespace DorveZa
 			}
 			else
 			{
-				cbxIsNet.Checked = (config.isNet == 1) ? true : false;
+				cbxIsNet.Checked = config.isNet == 1;
 			}
 
 			tbNickName.Text = config.nickName;

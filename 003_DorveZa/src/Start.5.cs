@@ -122,7 +122,7 @@ namespace DorveZa
 
             string newDir = "";
             for ( int i0=0;i0<dtDirName.Rows.Count; ++i0 ) {
-                if ( dgLocalFolder.IsSelected(i0) == true ) {
+                if ( dgLocalFolder.IsSelected(i0) ) {
                     // 選択しているフォルダの処理
                     hitSel = true;
                     newDir = "" ;
@@ -279,7 +279,7 @@ namespace DorveZa
                     
                 // uploadチェックボックスにチェックあった場合
                 for ( int i=0; i<dtMerge.Rows.Count; ++i ) {
-                    if ( (showUploadLonly == true) && (bool)dtMerge.Rows[i]["ColUpload"] == false ) {
+                    if ( showUploadLonly && (bool)dtMerge.Rows[i]["ColUpload"] == false ) {
                         // check が ofの場合は、アップロードリストからも削除
                         if ( dtMerge.Rows[i]["ColUcThumb"] != System.DBNull.Value ) {
                             UcThumb ucLine = (UcThumb)dtMerge.Rows[i]["ColUcThumb"];
@@ -497,7 +497,7 @@ namespace DorveZa
             String deleteFolder = null;
             int cnt = 0;
             for ( int i= 0; i < dtDirName.Rows.Count; ++i ) {
-                if ( dgLocalFolder.IsSelected( i ) == true ) {
+                if ( dgLocalFolder.IsSelected( i ) ) {
                     deleteFolder = (string)dgLocalFolder[i,0];
                     ++cnt;
                 }

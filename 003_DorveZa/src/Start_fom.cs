@@ -789,7 +789,7 @@ namespace DorveZa
 					this.StatusPrint(2,RM.l.GetString("START_SM_NO_MULTI"));
 					MessageBox.Show(RM.l.GetString("START_SM_NO_MULTI"), null, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
-				if( Directory.Exists( fileList[0] ) != true ){
+				if( !Directory.Exists( fileList[0] ) ){
 					this.StatusPrint(2,RM.l.GetString("START_SM_ONLY_FOL"));
 					MessageBox.Show(RM.l.GetString("START_SM_ONLY_FOL"), null, MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return;
