@@ -746,7 +746,7 @@ namespace DorveZa
 		private void clearDirList()
 		{
 			clearMergeList();
-			for (int i = 0; i < dtDirName.Rows.Count; --i, ++i)
+			for (int i = 0; i < dtDirName.Rows.Count; )
 			{
 				UcDirList ctrl = (UcDirList)dtDirName.Rows[i]["ColUcDirList"];
 				ctrl.Dispose();
