@@ -762,7 +762,7 @@ namespace DorveZa
 			for(int i=0;i<dtMerge.Rows.Count;i++){
 				if( dtMerge.Rows[i]["ColUcThumb"] != System.DBNull.Value ){
 					UcThumb	wUcThumb=(UcThumb)dtMerge.Rows[i]["ColUcThumb"];
-					if( (object)wUcThumb==(object)sender ){	//クラスの等価比較
+					if( wUcThumb==sender ){	//クラスの等価比較
 						dtMerge.Rows[i]["ColLevel"]=e.lvl;
 						return;
 					}
