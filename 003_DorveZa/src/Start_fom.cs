@@ -540,8 +540,7 @@ namespace DorveZa
 				}
 				UcThumb	wUcThumb=(UcThumb)dtMergeView[newidx]["ColUcThumb"];
 
-				Point	ap=new Point( 0, (newidx % config.numInList) * wUcThumb.Size.Height );
-				this.pnlMerge.AutoScrollPosition=ap;
+				this.pnlMerge.AutoScrollPosition=new Point( 0, (newidx % config.numInList) * wUcThumb.Size.Height );
 				this.pnlMerge.Refresh();
 				wUcThumb.playMovie();
 			}else{
