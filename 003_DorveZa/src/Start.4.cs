@@ -474,23 +474,23 @@ namespace DorveZa
 			{
 				if (config.isSeparateWmp)
 				{
-					WMCtrlSep dfSnFrm = getWMCtrlSep();
-					dfSnFrm.clientPbx = null;
-					dfSnFrm.secArry = null;
-					dfSnFrm.startFrm = this;
-					dfSnFrm.setMovie(mvFile, mvFile, -1, 0, false, null);
-					dfSnFrm.Show();
-					dfSnFrm.startMovie();
+					WMCtrlSep wmFrm = getWMCtrlSep();
+					wmFrm.clientPbx = null;
+					wmFrm.secArry = null;
+					wmFrm.startFrm = this;
+					wmFrm.setMovie(mvFile, mvFile, -1, 0, false, null);
+					wmFrm.Show();
+					wmFrm.startMovie();
 				}
 				else
 				{
-					WMCtrl dfSnFrm = getWMCtrl();
-					dfSnFrm.clientPbx = null;
-					dfSnFrm.secArry = null;
-					dfSnFrm.startFrm = this;
-					dfSnFrm.setMovie(mvFile, mvFile, -1, 0, false, null);
-					dfSnFrm.Show();
-					dfSnFrm.startMovie();
+					WMCtrl wmFrm = getWMCtrl();
+					wmFrm.clientPbx = null;
+					wmFrm.secArry = null;
+					wmFrm.startFrm = this;
+					wmFrm.setMovie(mvFile, mvFile, -1, 0, false, null);
+					wmFrm.Show();
+					wmFrm.startMovie();
 				}
 				return true;
 			}
