@@ -572,9 +572,9 @@ namespace DorveZa
             config.searchRecursive = cbxRecursive.Checked;
             
             if ( config.isNet != -1 ) { // 再初期化されてない
-                int a = 0; 
-                if ( cbxIsNet.Checked ) a = 1;
-                if ( config.isNet != a ) {
+                int newIsNet = 0; 
+                if ( cbxIsNet.Checked ) newIsNet = 1;
+                if ( config.isNet != newIsNet ) {
                     MessageBox.Show( "P2P交換機能を変更するためには、ソフトウエアの再起動が必要です。", null,
                                          MessageBoxButtons.OK, 
                                          MessageBoxIcon.Warning);
