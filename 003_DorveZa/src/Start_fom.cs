@@ -26,20 +26,20 @@ namespace DorveZa
 			int				err=-999;
 			System.Collections.ArrayList	lines=new System.Collections.ArrayList();
 			Encoding		enc;
-			string			ei;
-			string			ej;
+			string			userId;
+			string			userProfile;
 			int				remainDL;
 
 			//クエリＵＲＬ作成
 			enc = System.Text.Encoding.GetEncoding("shift-jis");
-			ei=HttpUtility.UrlEncode( config.nickName, enc);
-			ej=HttpUtility.UrlEncode( config.myProfile, enc);
+			userId=HttpUtility.UrlEncode( config.nickName, enc);
+			userProfile=HttpUtility.UrlEncode( config.myProfile, enc);
 			remainDL=config.numMaxUp - config.numCurUp;
 			queryUrl=config.lcsSvrCgi 
-				+ "ama-online.cgi?id="+ ei
+				+ "ama-online.cgi?id="+ userId
 				+ "&nt=" + config.currentUploads
 				+ "&lcs=" + this.chksumUpload("ama-upload.xml")
-				+ "&cmnt=" + ej
+				+ "&cmnt=" + userProfile
 				+ "&numdl=" + remainDL;
 			try{
 				DebugPrint( "AccessOnline-URL:" + queryUrl );
