@@ -32,7 +32,7 @@ namespace DorveZa{
 			this.dcUpload=new System.Data.DataColumn();
 			this.dcFSize=new System.Data.DataColumn();
 			this.dcLevel=new System.Data.DataColumn();
-			this.dataColumn1=new System.Data.DataColumn();
+			this.dcHash=new System.Data.DataColumn();
 			this.pnlCommandBot=new System.Windows.Forms.Panel();
 			this.cbSort=new System.Windows.Forms.ComboBox();
 			this.cbxShowUnreg=new System.Windows.Forms.CheckBox();
@@ -308,7 +308,7 @@ namespace DorveZa{
 																		   this.dcUpload,
 																		   this.dcFSize,
 																		   this.dcLevel,
-																		   this.dataColumn1});
+																		   this.dcHash});
 			this.dtMerge.Constraints.AddRange(new System.Data.Constraint[] {
 																			   new System.Data.UniqueConstraint("Constraint1", new string[] {
 																																				"ColMovieFile",
@@ -358,9 +358,9 @@ namespace DorveZa{
 			this.dcLevel.ColumnName = "ColLevel";
 			this.dcLevel.DataType = typeof(System.Int32);
 			// 
-			// dataColumn1
+			// dcHash
 			// 
-			this.dataColumn1.ColumnName = "ColHash";
+			this.dcHash.ColumnName = "ColHash";
 			// 
 			// pnlCommandBot
 			// 

@@ -197,7 +197,7 @@ namespace DorveZa
 		private System.Windows.Forms.Label lblFromTo3;
 		private System.Windows.Forms.Label lblFromTo2;
 		private System.Windows.Forms.Label lblFromTo1;
-		private System.Data.DataColumn dataColumn1;
+		private System.Data.DataColumn dcHash;
 		private System.Windows.Forms.Button btnReLink;
 		/// <summary>
 		/// 必要なデザイナ変数です。
