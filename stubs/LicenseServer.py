@@ -1,7 +1,8 @@
 #!/usr/bin/env python3
 # Stand-in for the licence server (config.lcsSvrCgi: ama-info.cgi, ama-pass.cgi, ama-online.cgi),
-# as Login.cs (AccessVpInfo, AccessVpPass), Start_fom.cs (AccessOnlineSub) and Start.4.cs (logoff)
-# call it. It always refuses: no licence, no login, no online list. It listens on 127.0.0.1 only.
+# as Login.cs (AccessVpInfo, AccessVpPass), Start.Online.cs (AccessOnlineSub) and
+# Start.LoadAndRegister.cs (logoff) call it. It always refuses: no licence, no login, no online
+# list. It listens on 127.0.0.1 only.
 #
 #   python3 LicenseServer.py PORT              serve on 127.0.0.1:PORT (0: a free port); prints its URL
 #   python3 LicenseServer.py --amasvrcgi PORT  write amasvrcgi.xml in the current folder, pointing the
