@@ -75,6 +75,9 @@ namespace DorveZa.Tests
 
 			public void Stop()
 			{
+				// a serving thread ends by telling the window (BeginInvoke) and waits for it: let it end first
+				for (int i = 0; i < 250 && AppHost.Field<ConfigData>(s, "config").numCurUp > 0; i++)
+					Thread.Sleep(20);
 				s.Invoke((MethodInvoker)delegate { h.Dispose(); Application.ExitThread(); });
 			}
 
